@@ -11,12 +11,10 @@ using FacturacionWindows.Formularios;
 using FacturacionWindows.Utilidades;
 using FacturacionWindows.Models;
 using FacturacionWindows.Repositories;
-using FacturacionWindows.ViewModels;
 using FacturacionWindows.Progreso;
 using Application = System.Windows.Forms.Application;
 using Clases = Logica;
 using FacturacionWindows.Forms;
-using CapaControladora.Controllers;
 
 namespace FacturacionWindows
 {

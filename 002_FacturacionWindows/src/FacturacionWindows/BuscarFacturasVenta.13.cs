@@ -446,7 +446,7 @@ namespace FacturacionWindows
         /// sin tocar status_code: sigue PENDIENTE para poder reenviar. Así queda registro de la
         /// falla aunque el mensaje en pantalla se cierre.
         /// </summary>
-        private static bool EscribirDiagnosticoPendiente(ContextoEnvioF6 objContexto, ClaseFallaEnvio enuClase, int intCodigoHttp, string strEstadoWeb, string strTexto, string strRespuestaCruda)
+        private static bool EscribirDiagnosticoPendiente(ContextoEnvioF6 objContexto, ClaseFallaEnvio enuClase, int intCodigoHttp, string strEstadoWeb, string strTexto, string strRespuestaCruda = null)
         {
             try
             {

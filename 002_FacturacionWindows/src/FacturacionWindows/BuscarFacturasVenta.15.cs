@@ -1,5 +1,4 @@
 using FacturacionWindows.Formularios;
-using FacturacionWindows.Infrastructure.AccesoDatos;
 using FacturacionWindows.Infrastructure.Configuration;
 using FacturacionWindows.Models;
 using FacturacionWindows.Repositories;
@@ -52,8 +51,7 @@ namespace FacturacionWindows
                     && CopiaOcupadaSinConcluir(objRepositorio, objCopia.Id, intIdResolucionBorrador,
                         out string strFacturaSinConcluir,
                         out string strDueñoSinConcluir,
-                        out string strEstadoNumeroSinConcluir,
-                        incluirAnuladas: true))
+                        out string strEstadoNumeroSinConcluir))
                 {
                     // The detail for the unfinished attempt is built first, then joined with the
                     // following copy's detail, which may be null.
@@ -99,7 +97,7 @@ namespace FacturacionWindows
                 // If the following copy is also unfinished, nothing is named, so the message
                 // mentions only one unfinished attempt.
                 if (CopiaOcupadaSinConcluir(objRepositorio, objCopia.Id, intIdResolucionBorrador,
-                    out _, out _, out _, incluirAnuladas: true))
+                    out _, out _, out _))
                     return null;
                 strDetalle = DetalleCopiaParaF6(objCopia, false);
                 return TextosConfirmacionNumero.F6CierreConCopia(objCopia, false, intIdResolucionBorrador);

@@ -1,6 +1,4 @@
-using FacturacionWindows.Interfaces;
 using FacturacionWindows.Models;
-using FacturacionWindows.Queries;
 using FacturacionWindows.Services;
 using System;
 using System.Windows.Forms;
@@ -10,11 +8,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Globalization;
 using FacturacionWindows.Formularios;
-using FacturacionWindows.Models.MantenimientoShopiTool;
-using FacturacionWindows.Repositories.MantenimientoShopiTool;
-using FacturacionWindows.Services.MantenimientoShopiTool;
 using ClosedXML.Excel;
-using FacturacionWindows.Models.MantenimientoShopiTool.FacturasDeVenta;
 
 namespace FacturacionWindows
 {
@@ -184,6 +178,10 @@ namespace FacturacionWindows
             EnvioF6,
             DesdeF8,
             DesdeF9,
+            // Registro hecho por F8/F9 sobre una pendiente que la DIAN ya tenía: el llamador avisa y sigue.
+            SoloRegistrar = DesdeF8,
+            RegistrarYAnular = DesdeF9,
+            RegistrarYAnularSinVerificar = DesdeF9,
         }
         private enum AccionSobrePendiente { Anular, Reutilizar, Verificar }
         private static readonly string[] arrColumnasMediosPago = new[]

@@ -634,15 +634,15 @@ namespace FacturacionWindows
                 using (var frm = new FrmReenviarFE_Email())
                 {
                     frm.CargarDatosFactura(
-                        idFacturaVenta: idFactura,
-                        numeroFactura: numeroFactura,
+                        idFactura: idFactura,
+                        numero: numeroFactura,
                         tipoDocumento: tipoDocumento,
-                        tercero: clienteNombre,
+                        cliente: clienteNombre,
                         nit: nit,
                         fecha: fecha,
                         total: total,
                         uuid: uuid,
-                        pdfBase64: pdfBase64
+                        pdfBase64FE: pdfBase64
                     );
 
                     frm.StartPosition = FormStartPosition.CenterParent;

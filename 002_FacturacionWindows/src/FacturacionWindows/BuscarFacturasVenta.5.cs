@@ -1,5 +1,4 @@
 using FacturacionWindows.Formularios;
-using FacturacionWindows.Logica;
 using FacturacionWindows.Models;
 using FacturacionWindows.Progreso;
 using FacturacionWindows.Repositories;
@@ -8,11 +7,12 @@ using FacturacionWindows.Services.Uso;
 using FacturacionWindows.Utilidades;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Logica;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
-using static Enumeradores;
+using static FacturacionWindows.Enumeradores;
 
 namespace FacturacionWindows
 {
@@ -216,7 +216,7 @@ namespace FacturacionWindows
                     }
 
                     // Consultar la resolución a la que pertenece la factura
-                    ResolucionesFacturasVenta rfv = new ResolucionesFacturasVenta();
+                    Logica.ResolucionesFacturasVenta rfv = new Logica.ResolucionesFacturasVenta();
 
                     // Asignar el Id extraido de la tabla factura de venta
                     rfv.Id = intIdResolucionFacturaVenta;
@@ -406,9 +406,9 @@ namespace FacturacionWindows
                     // Any resolution type other than electronic or POS leaves the address empty.
                     // Those types are normally stopped earlier by the non-electronic check.
                     if (intTipoResolucion == Convert.ToInt32(TiposResolucion.Electronica))
-                        strUrlEmision = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/invoice";
+                        strUrlEmision = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/invoice";
                     else if (intTipoResolucion == Convert.ToInt32(TiposResolucion.POS))
-                        strUrlEmision = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/pos";
+                        strUrlEmision = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/pos";
 
                     // El finally restablece el cursor y el botón en cualquier salida.
                     Cursor = Cursors.WaitCursor;

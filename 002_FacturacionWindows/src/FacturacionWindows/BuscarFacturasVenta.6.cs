@@ -298,7 +298,7 @@ namespace FacturacionWindows
                 // The notice is built from the email result whether or not the send succeeded.
                 // Deciding whether to show it is left to MostrarAvisoPosterior.
                 objCorreoPosterior = AvisoPosterior.DeCorreoNoEnviado(numeroFactura, null, intIdFactura,
-                    objResultadoCorreoF6, blnCausaRevisarFactura: true);
+                    objResultadoCorreoF6, enBuscarFacturas: true);
             }
 
             // Accepted by the authority but void locally is treated as a failure, and the method

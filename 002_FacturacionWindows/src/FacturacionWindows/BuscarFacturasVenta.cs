@@ -1,5 +1,3 @@
-using FacturacionWindows.Models.Electronica;
-using FacturacionWindows.Models.Electronica.PosElectronico;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using Microsoft.Reporting.WinForms;
@@ -18,7 +16,6 @@ namespace FacturacionWindows
         #region Inicialización
 
         private Font _fuenteVencimientoMora;
-        private bool _f6AceptadaRegistrada;
         private FacturacionWindows.Models.AvisoPosterior _avisoCorreoF6;
 
         /// <summary>
@@ -98,11 +95,6 @@ namespace FacturacionWindows
         private Button btnReenviarFE;
 
         private const int SEGUNDOS_MAXIMOS_ENVIO_F6 = 270;
-        private bool recuperacionDelBorradorEnCurso;
-        private readonly Func<int, FacturacionWindows.Models.ReservaFacturaVenta> leerReservaRecuperacion;
-        private readonly Func<int, FacturacionWindows.Models.ResolucionFacturaVenta> leerNumeracionRecuperacion;
-        private readonly Func<Form, FacturacionWindows.Models.ReservaFacturaVenta, DateTime, FacturacionWindows.Services.ResultadoRecuperacionBorrador> ejecutarRecuperacion;
-        private readonly Action refrescarRecuperacion;
         private Label avisoRevisionVenta;
         private int altoNormalDeLaGrilla;
         private bool mostrandoEstadoVenta;

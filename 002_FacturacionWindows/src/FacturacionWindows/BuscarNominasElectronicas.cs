@@ -1,4 +1,4 @@
-using FacturacionWindows.Logica;
+using Logica;
 using FacturacionWindows.Services.Uso;
 using FacturacionWindows.Utilidades;
 using Newtonsoft.Json;
@@ -487,7 +487,7 @@ namespace FacturacionWindows
 
                 #region URL
 
-                String URL = "https://dacn.apifacturacionelectronica.xyz/api/payroll/103/TEST_SET_ID";
+                String URL = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/payroll/103/TEST_SET_ID";
 
                 #endregion URL
 

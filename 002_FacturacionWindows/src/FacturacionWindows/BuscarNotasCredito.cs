@@ -169,7 +169,7 @@ namespace FacturacionWindows
 
                     #endregion
 
-                    FacturacionWindows.Logica.NotasCredito NotasCredito = new FacturacionWindows.Logica.NotasCredito();
+                    Logica.NotasCredito NotasCredito = new Logica.NotasCredito();
 
                     if (chkClientes.Checked == true)
                     {
@@ -321,7 +321,7 @@ namespace FacturacionWindows
 
                             #endregion
 
-                            FacturacionWindows.Logica.Reportes Reportes = new FacturacionWindows.Logica.Reportes();
+                            Logica.Reportes Reportes = new Logica.Reportes();
                             Reportes.Tipo = "NotasCredito";
                             Reportes.ConsultarReportes();
 
@@ -599,7 +599,7 @@ namespace FacturacionWindows
 
         public void CargarComboClientes(int intValueMember = -1)
         {
-            FacturacionWindows.Logica.Clientes Clientes = new FacturacionWindows.Logica.Clientes();
+            Logica.Clientes Clientes = new Logica.Clientes();
             Clientes.Id = intValueMember;
             Clientes.ConsultarClientes();
 
@@ -616,7 +616,7 @@ namespace FacturacionWindows
 
         private void CargarClientePorDefecto()
         {
-            FacturacionWindows.Logica.Clientes Clientes = new FacturacionWindows.Logica.Clientes();
+            Logica.Clientes Clientes = new Logica.Clientes();
             Clientes.PorDefecto = true;
             Clientes.ConsultarClientes();
 
@@ -628,7 +628,7 @@ namespace FacturacionWindows
 
         public void CargarComboFacturasVenta(int intValueMember = -1)
         {
-            FacturacionWindows.Logica.FacturasVenta FacturasCompra = new FacturacionWindows.Logica.FacturasVenta();
+            Logica.FacturasVenta FacturasCompra = new Logica.FacturasVenta();
             FacturasCompra.Id = intValueMember;
             FacturasCompra.ConsultarFacturasVenta();
 
@@ -645,7 +645,7 @@ namespace FacturacionWindows
 
         public void CargarComboEmpleadoElaboro(int intValueMember = -1)
         {
-            FacturacionWindows.Logica.Empleados Empleados = new FacturacionWindows.Logica.Empleados();
+            Logica.Empleados Empleados = new Logica.Empleados();
             Empleados.Id = intValueMember;
             Empleados.ConsultarEmpleados();
 

@@ -200,6 +200,7 @@ namespace FacturacionWindows
             RalraNex = 30,
             Albo = 31,
             CyteRex = 32,
+            Ixnetix = 33,
         }
         public enum MediosPago
         {
@@ -465,6 +466,9 @@ namespace FacturacionWindows
             Opticas = 2,
             Talleres = 3,
             Hoteles = 4,
+            Maquilas = 5,
+            ReciclajeChatarrizacion = 6,
+            ElconsecionarioautorizadoPosventa = 7,
             Otro = -1,
         }
         public enum TiposBodega
@@ -641,6 +645,15 @@ namespace FacturacionWindows
         /// TiposResolucionesFacturasVenta. Position 6 is Manual here and Contingencia there, so a
         /// cast between the two enums keeps the number but changes the meaning.
         /// </summary>
+        /// <summary>
+        /// Tipos de numeración cuya venta se envía a la DIAN al guardar: factura electrónica (7)
+        /// y nota crédito (4).
+        /// </summary>
+        public enum ResolucionTipo
+        {
+            NotaCreditoANDI = 4,
+            FacturaElectronica = 7,
+        }
         public enum TiposResolucion
         {
             Interna = 0,

@@ -598,7 +598,7 @@ namespace FacturacionWindows
             {
                 try
                 {
-                    System.Diagnostics.Process.Start(UrlAyudaBradavel);
+                    System.Diagnostics.Process.Start(System.Configuration.ConfigurationManager.AppSettings["AyudaUrl"] ?? UrlAyudaBradavel);
                 }
                 catch (Exception ex)
                 {
@@ -1149,7 +1149,8 @@ namespace FacturacionWindows
         {
             try
             {
-                string drawerCommand = "";
+                // ESC p 0 25 250: pulso al conector del cajón (ESC/POS).
+                string drawerCommand = "\x1B" + "p" + "\x00" + "\x19" + "\xFA";
 
                 // Enviar comando a la impresora POS
                 bool success = FacturacionWindows.Utilidades.RawPrinterHelper.SendStringToPrinter("POS", drawerCommand);

@@ -1105,7 +1105,7 @@ namespace FacturacionWindows
                 MostrarResumenF2(objNumeracion, strCondicion, blnVigente, intNuevoActual, lstConfirmados, intVuelta,
                     revisionLibres, new ResultadoActualizarNumeroActual { Mensaje = "falla antes de cambiar el contador", DetalleTecnico = exProceso.ToString() },
                     "Una falla inesperada detuvo el cambio del próximo número: no se cambió y no se anuló ningún número. Vuelva a intentarlo.",
-                    TipoMensaje.Error, TextosConfirmacionNumero.FotoDelResumenF2.Red);
+                    TipoMensaje.Error, TextosConfirmacionNumero.FotoDelResumenF2.SiSeRepite);
                 if (revisionLibres.Resultados.Count > 0) CargarResoluciones();
                 return;
             }
@@ -1138,7 +1138,7 @@ namespace FacturacionWindows
                     MostrarResumenF2(objNumeracion, strCondicion, blnVigente, intNuevoActual, lstConfirmados, intVuelta,
                         revisionLibres, objActualizacion,
                         TextosConfirmacionNumero.F2SinConfirmarSiSeAplico(strPrefijoNum),
-                        TipoMensaje.Error, TextosConfirmacionNumero.FotoDelResumenF2.Red);
+                        TipoMensaje.Error, TextosConfirmacionNumero.FotoDelResumenF2.SiSeRepite);
                     CargarResoluciones();
                 }
                 else
@@ -1248,7 +1248,7 @@ namespace FacturacionWindows
                         ? "Una falla inesperada detuvo el cambio del próximo número: no se cambió y no se anuló ningún número. Vuelva a intentarlo."
                         : "Se canceló la consulta a la DIAN: el próximo número no se cambió y no se anuló ningún número.",
                     blnFallaLocal ? TipoMensaje.Error : (TipoMensaje?)null,
-                    blnFallaLocal ? TextosConfirmacionNumero.FotoDelResumenF2.Red : TextosConfirmacionNumero.FotoDelResumenF2.No);
+                    blnFallaLocal ? TextosConfirmacionNumero.FotoDelResumenF2.SiSeRepite : TextosConfirmacionNumero.FotoDelResumenF2.No);
             }
             else
             {
@@ -1264,8 +1264,8 @@ namespace FacturacionWindows
                 // option falls back to No.
                 var claseFallaCorto = ClasesFallaEnvio.CategoriaDeLogs(consultaQueCorto).GetValueOrDefault();
                 TextosConfirmacionNumero.FotoDelResumenF2 enuFotoFallaConsulta =
-                    claseFallaCorto == CategoriaFallaServidor.Rechazo ? TextosConfirmacionNumero.FotoDelResumenF2.Si
-                    : claseFallaCorto == CategoriaFallaServidor.FallaLocal ? TextosConfirmacionNumero.FotoDelResumenF2.Red
+                    claseFallaCorto == CategoriaFallaServidor.Rechazo ? TextosConfirmacionNumero.FotoDelResumenF2.Siempre
+                    : claseFallaCorto == CategoriaFallaServidor.FallaLocal ? TextosConfirmacionNumero.FotoDelResumenF2.SiSeRepite
                     : TextosConfirmacionNumero.FotoDelResumenF2.No;
                 LogBradavel.Escribir("WARN", $"F2 numeración {numeracion.Id.ToString(CultureInfo.InvariantCulture)} ({numeracion.Prefijo}): no se cambió el contador a {intNuevo.ToString(CultureInfo.InvariantCulture)}: no se pudo consultar a la DIAN {strDocumentoCorto}: {DiagnosticoReserva.Sanear(TextosConfirmacionNumero.DescribirRespuesta(consultaQueCorto))}");
                 MostrarResumenF2(numeracion, strCondicion, blnVigente, intNuevo, lstConfirmados, intVuelta, objRevision, null,

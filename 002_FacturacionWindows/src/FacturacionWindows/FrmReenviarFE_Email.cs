@@ -266,7 +266,7 @@ namespace FacturacionWindows
                     EnvioEmail_Model objModelMail = Utilidadess.PrepararMensajeCorreoFactura(correos, _pdfBase64FE, VariablesGlobales.IdentificadorEmpresa);
 
                     string RequestDataMail = JsonConvert.SerializeObject(objModelMail);
-                    string strUrlEnvioMail = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/mail/send/" + _uuid;
+                    string strUrlEnvioMail = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/mail/send/" + _uuid;
 
                     ParametrosSistema objParam = new ParametrosSistema();
                     objParam.ConsultarParametrosSistema();

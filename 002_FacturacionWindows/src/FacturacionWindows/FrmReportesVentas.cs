@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms.DataVisualization.Charting;
 using KeyEventHandler = System.Windows.Forms.KeyEventHandler;
-using FacturacionWindows.Components;
 using FacturacionWindows.Formularios;
 using FacturacionWindows.Services;
 

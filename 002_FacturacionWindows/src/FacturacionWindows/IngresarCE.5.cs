@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.Data;
 using System.Windows.Forms;
-using static FacturacionWindows.Utilidades.Funciones;
 
 namespace FacturacionWindows
 {

@@ -1,4 +1,3 @@
-using FacturacionWindows.Reportes;
 using FacturacionWindows.Utilidades;
 using Logica;
 using System;

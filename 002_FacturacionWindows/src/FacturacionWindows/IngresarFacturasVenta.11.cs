@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using static FacturacionWindows.Enumeradores;
-using Logica = FacturacionWindows.Logica;
 
 
 

@@ -7,31 +7,16 @@ using Datos;
 using System.Data;
 using System.Data.SqlClient;
 using FacturacionWindows.Formularios;
-using FacturacionWindows.Potencial;
 using FacturacionWindows.Progreso;
-using FacturacionWindows.Soenac;
 using FacturacionWindows.Utilidades;
 using FacturacionWindows.Services;
-using FacturacionWindows.connection;
-using FacturacionWindows.Services.Config;
-using FacturacionWindows.Services.Format;
-using FacturacionWindows.Services.Imap;
-using FacturacionWindows.Services.QrSQL;
-using FacturacionWindows.Services.ws;
-using FacturacionWindows.Services.Genericos;
-using FacturacionWindows.Services.Pdf;
 using FacturacionWindows.Services.Uso;
-using FacturacionWindows.establecerNominaElectronica;
 using FacturacionWindows.Models;
 using FacturacionWindows.Repositories;
 using System.Drawing;
 using ClosedXML.Excel;
 using System.Globalization;
 using Dapper;
-using FacturacionWindows.Services.global;
-using FacturacionWindows.Services.Media;
-using FacturacionWindows.Services.Smartphone;
-using FacturacionWindows.Services.SoporteTecnico;
 
 namespace FacturacionWindows
 {

@@ -1,11 +1,11 @@
 using Dapper;
-using FacturacionWindows.Datos;
 using FacturacionWindows.Formularios;
 using FacturacionWindows.Models;
 using FacturacionWindows.Repositories;
 using FacturacionWindows.Services;
 using FacturacionWindows.Utilidades;
 using Newtonsoft.Json;
+using Datos;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

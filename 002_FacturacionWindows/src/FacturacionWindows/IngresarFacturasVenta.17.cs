@@ -18,9 +18,7 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using static FacturacionWindows.Utilidades.ClaseGeneral;
 using System.Security.Cryptography;
-using Descripciones;
 
 namespace FacturacionWindows
 {

@@ -1,15 +1,12 @@
+using Logica;
 using System;
 using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using FacturacionWindows.Logica;
 using Microsoft.Reporting.WinForms;
-using FacturacionWindows.SaldosCarteraDataSetTableAdapters;
-using FacturacionWindows.VentasDataSetTableAdapters;
 using Newtonsoft.Json.Linq;
-using FacturacionWindows.WSFacturacionCliente;
 using FacturacionWindows.Formularios;
 using System.Drawing.Drawing2D;
 using FacturacionWindows.Services;

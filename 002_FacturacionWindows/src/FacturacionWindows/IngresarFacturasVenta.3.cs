@@ -106,7 +106,7 @@ namespace FacturacionWindows
                     FacturacionWindows.Formularios.FrmMensaje.Exito(this, detalle, "Envío satisfactorio");
                     FacturacionWindows.Utilidades.Diagnostico.Registrar(
                         FacturacionWindows.Utilidades.EventoFiscal.ValidacionAceptada,
-                        aceptado: true);
+                        confirmado: true);
                 },
                 vigente,
                 () => ImprimirGuardadoConfirmado(tipo, modificacion, vigente));

@@ -1,7 +1,5 @@
 using ClosedXML.Excel;
 using Dapper;
-using FacturacionWindows.Datos;
-using FacturacionWindows.Logica;
 using FacturacionWindows.Properties;
 using FacturacionWindows.Services.Uso;
 using Gma.QrCodeNet.Encoding;
@@ -9,6 +7,7 @@ using Microsoft.Reporting.WinForms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.SqlTypes;
+using Logica;
 using System;
 using System.Data.Common;
 using System.Data.SqlClient;

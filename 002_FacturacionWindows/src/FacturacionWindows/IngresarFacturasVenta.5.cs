@@ -1,6 +1,4 @@
 using FacturacionWindows.Formularios;
-using FacturacionWindows.Fx;
-using FacturacionWindows.Hardware;
 using FacturacionWindows.Models;
 using FacturacionWindows.Utilidades;
 using Logica;

@@ -94,7 +94,7 @@ namespace FacturacionWindows
                         // before sending, posted, and reused as local evidence.
                         string sJson = Serialize(datosJSON);
 
-                        string strServidorPruebas = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/invoice";
+                        string strServidorPruebas = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/invoice";
                         string token = LogicaPS.DT.Rows[0]["TokenSoenac"].ToString();
 
                         // Formatting to seconds and parsing again drops any fractional seconds
@@ -102,7 +102,7 @@ namespace FacturacionWindows
                         DateTime issue_date = Convert.ToDateTime(Convert.ToDateTime(LogicaFV.DT.Rows[0]["Fecha"]).ToString("yyyy-MM-dd HH:mm:ss"));
 
                         //GUARDAR ARCHIVO DATOSJSON
-                        FacturacionWindows.Logica.FacturasVenta LogicaFacturasVentaJSON = new FacturacionWindows.Logica.FacturasVenta();
+                        Logica.FacturasVenta LogicaFacturasVentaJSON = new Logica.FacturasVenta();
                         LogicaFacturasVentaJSON.Id = intIdFactura;
                         LogicaFacturasVentaJSON.JsonSoenac = sJson;
                         // The JSON is saved before any send, so a crash during the POST still
@@ -123,7 +123,7 @@ namespace FacturacionWindows
                         else if (_soloGuardarSinEnviar)
                         {
                             // No se transmite: se guarda un resultado simulado local.
-                            var logicaClienteLocal = new FacturacionWindows.Logica.Clientes
+                            var logicaClienteLocal = new Logica.Clientes
                             {
                                 Id = Convert.ToInt32(ddlClientes.SelectedValue)
                             };
@@ -159,7 +159,7 @@ namespace FacturacionWindows
                             clsRespuestaEnvioFE, intIdFactura);
 
                         //GUARDAR CUFE EN LA BD 
-                        FacturacionWindows.Logica.FacturasVenta LogicaFacturasVentaDetalle2 = new FacturacionWindows.Logica.FacturasVenta();
+                        Logica.FacturasVenta LogicaFacturasVentaDetalle2 = new Logica.FacturasVenta();
                         LogicaFacturasVentaDetalle2.JsonSoenac = sJson;
                         // In free-number mode local evidence built from the JSON is saved as the
                         // response. Otherwise an empty string is stored.
@@ -237,7 +237,7 @@ namespace FacturacionWindows
                         }
                         else
                         {
-                            FacturacionWindows.Logica.FacturasVenta LogicaFacturasVentaQR = new FacturacionWindows.Logica.FacturasVenta();
+                            Logica.FacturasVenta LogicaFacturasVentaQR = new Logica.FacturasVenta();
                             LogicaFacturasVentaQR.Id = intIdFactura;
                             // El QR se genera en local a partir del qr_data.
                             FacturacionWindows.Utilidades.Diagnostico.Registrar(FacturacionWindows.Utilidades.EventoFiscal.GenerarCodigoQR);
@@ -252,7 +252,7 @@ namespace FacturacionWindows
                                     clsRespuestaEnvioFE.uuid, LogicaFacturasVentaQR.QRBase64, false);
                             else LogicaFacturasVentaQR.ModificarFacturasVentaQRBase64();
 
-                            FacturacionWindows.Logica.FacturasVenta LogicaFacturasVentaFacturaFE2 = new FacturacionWindows.Logica.FacturasVenta();
+                            Logica.FacturasVenta LogicaFacturasVentaFacturaFE2 = new Logica.FacturasVenta();
                             LogicaFacturasVentaFacturaFE2.Id = intIdFactura;
                             LogicaFacturasVentaFacturaFE2.IdUsuarioModifico = VariablesGlobales.IdUsuario;
                             LogicaFacturasVentaFacturaFE2.IdResolucion = Convert.ToInt32(LogicaResolucionesFacturasVenta.DT.Rows[0]["Id"]);

@@ -119,7 +119,7 @@ namespace FacturacionWindows
 
                 string jSON_POSE_SOENAC = Serialize(json_POSE_SOENAC);
 
-                string uRL_POSE_SOENAC = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/pos";
+                string uRL_POSE_SOENAC = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/pos";
 
                 string strTokenSoenac = parametrosSistema.DT.Rows[0]["TokenSoenac"].ToString();
 
@@ -258,7 +258,7 @@ namespace FacturacionWindows
 
                 if (_soloGuardarNumeroLibre)
                     PendienteNumeroLibreService.GuardarArtefactoLocal(AppConfig.GetConnectionString(),
-                        VariablesGlobales.IdEmpresa ?? 0, intIdFactura, respuestaSoenacModel.uuid, gfe.QRBase64, pdf: false);
+                        VariablesGlobales.IdEmpresa ?? 0, intIdFactura, respuestaSoenacModel.uuid, gfe.QRBase64, esPdf: false);
                 else
                     gfe.ModificarFacturasVentaQRBase64();
 
@@ -368,7 +368,7 @@ namespace FacturacionWindows
                 if (_soloGuardarNumeroLibre)
                     PendienteNumeroLibreService.GuardarArtefactoLocal(AppConfig.GetConnectionString(),
                         VariablesGlobales.IdEmpresa ?? 0, intIdFactura, respuestaSoenacModel.uuid,
-                        gfe.PDFBase64FE, pdf: true);
+                        gfe.PDFBase64FE, esPdf: true);
                 else
                     gfe.ModificarFacturasVentaPDFBase64FE();
                 // The invoice is re-read so the mail decision and the uuid come from the stored

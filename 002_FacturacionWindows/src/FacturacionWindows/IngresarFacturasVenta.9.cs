@@ -1,7 +1,5 @@
 using ClosedXML.Excel;
 using Dapper;
-using FacturacionWindows.Dominio.PersonasAusentes;
-using FacturacionWindows.Validacion;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using Logica;
@@ -16,11 +14,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Datos;
 using FacturacionWindows.Utilidades;
-using FacturacionWindows.Infrastructure.Archivos;
 using static FacturacionWindows.Utilidades.RawPrinterHelper;
 using FacturacionWindows.Services;
-using FacturacionWindows.Infrastructure.Facturacion;
-using FacturacionWindows.Infrastructure.Inventario;
 using FacturacionWindows.Formularios;
 
 namespace FacturacionWindows

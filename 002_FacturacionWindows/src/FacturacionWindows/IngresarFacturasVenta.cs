@@ -310,11 +310,11 @@ namespace FacturacionWindows
         public IngresarFacturasVenta()
         {
             InitializeComponent();
-            grvItems.CellValueChanged += grvItems_CellValueChanged;
-            grvItems.RowsAdded += grvItems_RowsAdded;
-            grvItems.RowsRemoved += grvItems_RowsRemoved;
-            grvItems.DataSourceChanged += grvItems_DataSourceChanged;
-            ddlClientes.SelectedValueChanged += ddlClientes_SelectedValueChanged;
+            grvItems.CellValueChanged += DetalleCeldaCambio;
+            grvItems.RowsAdded += DetalleFilasAgregadas;
+            grvItems.RowsRemoved += DetalleFilasQuitadas;
+            grvItems.DataSourceChanged += LiberarAceptadaEnPantalla;
+            ddlClientes.SelectedValueChanged += ControlCambio;
             MostrarMenu = true;
             MostrarBotonCerrar = false;
             ItemMenuActivo = MenuItemActivo.IngresarFacturaVenta;

@@ -10,51 +10,6 @@ namespace FacturacionWindows
 {
     public partial class IngresarFacturasVenta : FormBase
     {
-        private TextBox txtVisaCredito;
-        private TextBox txtCuentaUno;
-        private Button btnGuardar;
-        private Button btnSoloGuardar;
-        private TextBox txtCuentaCuatro;
-        private TextBox txtCuentaDos;
-        private TextBox txtEfectivo;
-        private DateTimePicker txtFechaVencimiento;
-        private ComboBox ddlFormaPago;
-        private DateTimePicker txtFecha;
-        private TextBox txtNumero;
-        private TextBox txtFalabellaDebito;
-        private TextBox txtFalabellaCredito;
-        private TextBox txtBonosSodexho;
-        private TextBox txtBonosRegalo;
-        private TextBox txtCodensaCredito;
-        private TextBox txtDaviPlata;
-        private TextBox txtCuentaCinco;
-        private TextBox txtCuentaTres;
-        private TextBox txtNequi;
-        private TextBox txtBonosBigPass;
-        private TextBox txtDineroDevuelto;
-        private TextBox txtDineroRecibido;
-        private TabPage tabCi;
-        private TextBox txtSucursalCheque;
-        private TextBox txtValorCheque;
-        private TabPage tabVales;
-        private TextBox txtValorUsadoVale;
-        private Button btnGuardarValorUsado;
-        private CheckBox chkUsarCheque;
-        private TextBox txtReteIva;
-        private TextBox txtReteIca;
-        private TextBox txtReteRenta;
-        private Button btnAgregarItem;
-        private TextBox txtCodigoProductoServicio;
-        public TextBox txtPorDescuento;
-        private TextBox txtValorNeto;
-        private TextBox txtValorIva;
-        public TextBox txtValorDescuento;
-        public TextBox txtCantidad;
-        public TextBox txtNumDocumentoRequerido;
-        public TextBox txtValUnitario;
-        private TextBox txtImpuestoBolsa;
-        public ComboBox ddlResolucion;
-        public TextBox txtPorIva;
 
         private void ddlResolucion_SelectionChangeCommitted(object sender, EventArgs e)
         {

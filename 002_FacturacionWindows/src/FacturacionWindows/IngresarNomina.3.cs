@@ -1,10 +1,9 @@
 using Dapper;
-using FacturacionElectronica;
 using FacturacionWindows.Utilidades;
 using System;
 using System.Data.SqlClient;
 using System.Windows.Forms;
-using static FacturacionWindows.Utilidades.Enumeradores;
+using static FacturacionWindows.Enumeradores;
 
 namespace FacturacionWindows
 {

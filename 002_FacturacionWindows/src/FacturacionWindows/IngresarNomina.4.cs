@@ -211,7 +211,7 @@ namespace FacturacionWindows
                 // The checkbox states go to the contract resolver. The food and lodging boxes are
                 // combined, so the assistances section is included if either is checked.
                 string strJson = Serialize(JSON, chkAuxilioTransporte.Checked, chkPrima.Checked, chkVacacionesComunes.Checked, chkVacacionesCompensadas.Checked, chkCesantias.Checked, chkBonificacionNoSalarial.Checked, chkAuxilioAlimentacion.Checked || chkAuxilioHospedaje.Checked);
-                string strUrl = "https://dacn.apifacturacionelectronica.xyz/api/payroll/102/TEST_SET_ID";
+                string strUrl = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/payroll/102/TEST_SET_ID";
                 // This sets TLS 1.2 for the whole process, not just this request.
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 HttpWebRequest objHttpWebRequest = (HttpWebRequest)WebRequest.Create(strUrl);

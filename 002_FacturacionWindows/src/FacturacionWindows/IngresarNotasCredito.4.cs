@@ -1,15 +1,10 @@
-using Abril2025;
 using Microsoft.Reporting.WinForms;
 using Newtonsoft.Json;
 using System;
 using System.Data;
 using Dapper;
 using System.Windows.Forms;
-using FacturacionElectronicaDatos.Facturacion.Respuestas;
-using FacturacionWindows.Reportes;
-using FacturacionWindows.Helper;
 using System.Net.Mail;
-using FacturacionElectronica.Objetos;
 
 namespace FacturacionWindows
 {

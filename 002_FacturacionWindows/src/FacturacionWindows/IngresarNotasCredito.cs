@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using FacturacionElectronicaColombia.Services;
 using FacturacionWindows.Formularios;
 using FacturacionWindows.Models;
 using FacturacionWindows.Services;
 using Microsoft.Reporting.WinForms;
-using FacturacionWindows.Formularios.Facturacion;
 
 namespace FacturacionWindows
 {

@@ -3,7 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
-using FacturacionWindows.Logica;
+using Logica;
 using FacturacionWindows.Services.Actualizacion;
 using FacturacionWindows.Models.Actualizacion;
 using FacturacionWindows.Config;
@@ -837,7 +837,7 @@ namespace FacturacionWindows
             this.Enabled = false;
             try
             {
-                var resultado = Program.ConectarNegocio(negocioElegido, conMensajeError: true);
+                var resultado = Program.ConectarNegocio(negocioElegido, modoMultiNegocio: true);
                 // When the connection is cancelled, the whole application closes instead of
                 // returning to the login.
                 if (resultado == Program.ResultadoConexionNegocio.Cancelada)
@@ -847,7 +847,7 @@ namespace FacturacionWindows
                 }
                 // For any other connection failure the form stays open, so the user can pick
                 // another company or retry.
-                if (resultado != Program.ResultadoConexionNegocio.Conectado)
+                if (resultado != Program.ResultadoConexionNegocio.Exitosa)
                 {
                     this.Enabled = true;
                     txtUsuario.Focus();

@@ -246,7 +246,7 @@ namespace FacturacionWindows
             {
                 string connectionString = ConfiguracionConexion.ConstruirConnectionString(
                     servidor,
-                    timeout: 5,
+                    timeoutOverride: 5,
                     baseDatos: baseDatos
                 );
 

@@ -1,5 +1,4 @@
 using FacturacionWindows.Utilidades;
-using FacturacionWindows.Logica;
 
 using Microsoft.Reporting.WinForms;
 

@@ -1,10 +1,6 @@
 using System.Data;
-using static Bradavel.Datos.Comun;
-using static Bradavel.Datos.Conexion;
 using static System.String;
 using System;
-using Bradavel;
-using Bradavel.Datos;
 
 namespace Logica
 {

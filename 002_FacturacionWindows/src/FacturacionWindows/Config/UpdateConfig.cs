@@ -12,7 +12,7 @@ namespace FacturacionWindows.Config
         /// Every URL below is built from this base, so changing it moves the check, renewal and
         /// portal endpoints together.
         /// </summary>
-        public static string UrlServidorBase { get; } = "https://api.proveedor.example";
+        public static string UrlServidorBase { get; } = System.Configuration.ConfigurationManager.AppSettings["UpdateUrl"] ?? "https://api.proveedor.example";
 
         /// <summary>
         /// URL para verificar actualizaciones

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using FacturacionWindows.Formularios;
 using FacturacionWindows.Models;
 using FacturacionWindows.Services;
-using UIShell;
 
 namespace FacturacionWindows.Forms
 {

@@ -1,3 +1,4 @@
+using FacturacionWindows.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -39,5 +39,11 @@ namespace FacturacionWindows.Models
         /// </summary>
         public int MinutosDesdeInserto { get; set; }
         public int SegundosDesdeModifico { get; set; }
+
+        /// <summary>
+        /// El borrador ya lleva un intento de la repesca que pasó a soporte; con él, el F7 pide la foto
+        /// técnica del ocupado.
+        /// </summary>
+        public bool RepescaSoporteIntento { get; set; }
     }
 }

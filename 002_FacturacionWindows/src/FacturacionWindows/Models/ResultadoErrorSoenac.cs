@@ -107,6 +107,12 @@ namespace FacturacionWindows.Models
         public bool RequiereSoporte { get; set; }
 
         /// <summary>
+        /// Se recomienda imprimir el comprobante tras este resultado. False cuando no se emitió
+        /// nada que imprimir.
+        /// </summary>
+        public bool RecomendarImprimir { get; set; } = true;
+
+        /// <summary>
         /// Desenlace del número, cuando el camino lo conoce.
         /// </summary>
         public DesenlaceNumero Desenlace { get; set; }
@@ -177,14 +183,15 @@ namespace FacturacionWindows.Models
         /// requiereSoporte defaults to true, so any error made without that argument asks for
         /// support.
         /// </summary>
-        public static ResultadoErrorSoenac Error(string mensajeUsuario, string detalleTecnico, bool requiereSoporte = true)
+        public static ResultadoErrorSoenac Error(string mensajeUsuario, string detalleTecnico, bool requiereSoporte = true, bool recomendarImprimir = true)
         {
             return new ResultadoErrorSoenac
             {
                 Exitoso = false,
                 MensajeUsuario = mensajeUsuario,
                 DetalleTecnico = detalleTecnico,
-                RequiereSoporte = requiereSoporte
+                RequiereSoporte = requiereSoporte,
+                RecomendarImprimir = recomendarImprimir
             };
         }
     }

@@ -1,4 +1,4 @@
-using FacturacionWindows.Logica;
+using Logica;
 using FacturacionWindows.Utilidades;
 
 namespace FacturacionWindows.Models

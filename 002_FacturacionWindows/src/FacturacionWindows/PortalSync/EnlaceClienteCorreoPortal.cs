@@ -6,7 +6,7 @@ using System.Net.Http.Headers;
 using System.Data.Common;
 using System.Data.SqlClient;
 using FacturacionWindows.Infrastructure.Configuration;
-using FacturacionWindows.Logica;
+using Logica;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
@@ -147,7 +147,7 @@ namespace FacturacionWindows.PortalSync
                     // response body is capped at 8192 bytes.
                     using (var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false })
                     { Timeout = TimeSpan.FromSeconds(4), MaxResponseContentBufferSize = 8192 })
-                    using (var request = new HttpRequestMessage(HttpMethod.Post, "https://portal.example/api/customer-mail/link"))
+                    using (var request = new HttpRequestMessage(HttpMethod.Post, (System.Configuration.ConfigurationManager.AppSettings["PortalUrl"] ?? "https://portal.example") + "/api/customer-mail/link"))
                     {
                         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", key);
                         request.Content = new StringContent(JsonConvert.SerializeObject(

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Xml;
-using FacturacionWindows.Logica;
+using Logica;
 
 #pragma warning disable 1591
 namespace FacturacionWindows.PortalSync

@@ -51,11 +51,24 @@ namespace FacturacionWindows.Properties {
         }
         
         /// <summary>
+        ///   El proyecto no trae el .resx de estos recursos: el arte que falta se sustituye por un
+        ///   marcador en blanco del mismo tipo.
+        /// </summary>
+        private static object ObtenerObjeto(string nombre, object enBlanco) {
+            try {
+                return ResourceManager.GetObject(nombre, resourceCulture) ?? enBlanco;
+            }
+            catch (global::System.Resources.MissingManifestResourceException) {
+                return enBlanco;
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap AyudaPaso1_ClickDerecho {
             get {
-                object obj = ResourceManager.GetObject("AyudaPaso1_ClickDerecho", resourceCulture);
+                object obj = ObtenerObjeto("AyudaPaso1_ClickDerecho", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -65,7 +78,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap AyudaPaso2_NombreEquipo {
             get {
-                object obj = ResourceManager.GetObject("AyudaPaso2_NombreEquipo", resourceCulture);
+                object obj = ObtenerObjeto("AyudaPaso2_NombreEquipo", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -75,7 +88,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_31 {
             get {
-                object obj = ResourceManager.GetObject("campo_31", resourceCulture);
+                object obj = ObtenerObjeto("campo_31", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -85,7 +98,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_32 {
             get {
-                object obj = ResourceManager.GetObject("campo_32", resourceCulture);
+                object obj = ObtenerObjeto("campo_32", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -95,7 +108,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_33 {
             get {
-                object obj = ResourceManager.GetObject("campo_33", resourceCulture);
+                object obj = ObtenerObjeto("campo_33", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -105,7 +118,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_34 {
             get {
-                object obj = ResourceManager.GetObject("campo_34", resourceCulture);
+                object obj = ObtenerObjeto("campo_34", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -115,7 +128,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_38 {
             get {
-                object obj = ResourceManager.GetObject("campo_38", resourceCulture);
+                object obj = ObtenerObjeto("campo_38", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -125,7 +138,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_4 {
             get {
-                object obj = ResourceManager.GetObject("campo_4", resourceCulture);
+                object obj = ObtenerObjeto("campo_4", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -135,7 +148,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap campo_997 {
             get {
-                object obj = ResourceManager.GetObject("campo_997", resourceCulture);
+                object obj = ObtenerObjeto("campo_997", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -145,7 +158,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Icon favicon {
             get {
-                object obj = ResourceManager.GetObject("favicon", resourceCulture);
+                object obj = ObtenerObjeto("favicon", System.Drawing.SystemIcons.Application);
                 return ((System.Drawing.Icon)(obj));
             }
         }
@@ -155,7 +168,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap icoAdd16x16 {
             get {
-                object obj = ResourceManager.GetObject("icoAdd16x16", resourceCulture);
+                object obj = ObtenerObjeto("icoAdd16x16", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -165,7 +178,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap icoBuscar16x16 {
             get {
-                object obj = ResourceManager.GetObject("icoBuscar16x16", resourceCulture);
+                object obj = ObtenerObjeto("icoBuscar16x16", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -175,7 +188,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap icoDelete16X16 {
             get {
-                object obj = ResourceManager.GetObject("icoDelete16X16", resourceCulture);
+                object obj = ObtenerObjeto("icoDelete16X16", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -185,7 +198,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap icoGridDelete16x16_fw {
             get {
-                object obj = ResourceManager.GetObject("icoGridDelete16x16.fw", resourceCulture);
+                object obj = ObtenerObjeto("icoGridDelete16x16.fw", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -195,7 +208,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap Logo {
             get {
-                object obj = ResourceManager.GetObject("Logo", resourceCulture);
+                object obj = ObtenerObjeto("Logo", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -205,7 +218,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap Logo_Original_ChatGPT {
             get {
-                object obj = ResourceManager.GetObject("Logo-Original-ChatGPT", resourceCulture);
+                object obj = ObtenerObjeto("Logo-Original-ChatGPT", new System.Drawing.Bitmap(1, 1));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -215,7 +228,7 @@ namespace FacturacionWindows.Properties {
         /// </summary>
         internal static byte[] ReportViewer {
             get {
-                object obj = ResourceManager.GetObject("ReportViewer", resourceCulture);
+                object obj = ObtenerObjeto("ReportViewer", new byte[0]);
                 return ((byte[])(obj));
             }
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using FacturacionWindows.Datos;
+using Datos;
 using FacturacionWindows.Models;
 using FacturacionWindows.Services;
 using FacturacionWindows.Utilidades;

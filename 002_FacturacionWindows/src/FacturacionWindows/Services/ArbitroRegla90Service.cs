@@ -784,7 +784,7 @@ namespace FacturacionWindows.Services
 
             objResultado.Promocion = new PromocionBorradorService().Promover(objVentaNueva.Id, objEntrada,
                 idResolucion, strPrefijo, numero, objVentaNueva.JsonSoenac,
-                confirmarDocumento: true);
+                esFallaPropia: true, incrementarNumeracion: false);
             if (objResultado.Promocion.Promovido)
             {
                 objResultado.Desenlace = DesenlaceRegla90.VentaNuevaAceptada;
@@ -963,7 +963,7 @@ namespace FacturacionWindows.Services
                                         && string.IsNullOrEmpty(objDueno.StatusCode);
             objResultado.Promocion = new PromocionBorradorService().Promover(objDueno.Id, objEntrada,
                 idResolucion, strPrefijo, numero, objDueno.JsonSoenac,
-                confirmarDocumento: false, blnRecuperar: blnSinNumeroNiStatus, cufe: null);
+                esFallaPropia: false, incrementarNumeracion: blnSinNumeroNiStatus);
 
             if (objResultado.Promocion.Promovido)
             {
@@ -975,7 +975,7 @@ namespace FacturacionWindows.Services
                 // El aviso del dueño recuperado de otra familia se muestra antes del reintento.
                 if (!blnMismaFamilia)
                 {
-                    string[] arrResumen = PromocionBorradorService.ResumenFactura(objDueno.Id, objResultado.Promocion.NumeroDefinitivo);
+                    string arrResumen = PromocionBorradorService.ResumenFactura(objDueno.Id, objResultado.Promocion.NumeroDefinitivo);
                     string strMensaje = TextosConfirmacionNumero.RevisionPromovido(objDueno.Numero, objDueno.Id, objDueno.FechaInserto,
                         objResultado.Promocion.NumeroDefinitivo, arrResumen);
                     bool blnConAdvertencias = objResultado.Promocion.Advertencias.Count > 0;
@@ -993,7 +993,7 @@ namespace FacturacionWindows.Services
                 }
                 AvisoPosterior avisoCorreoDueno = AvisoPosterior.DeCorreoNoEnviado(objResultado.Promocion.NumeroDefinitivo,
                     TextosConfirmacionNumero.NombrarBorrador(objDueno.Numero, objDueno.FechaInserto),
-                    objDueno.Id, objResultado.Promocion.CorreoNoEnviado);
+                    objDueno.Id, objResultado.Promocion.CorreoNoEnviado, false);
                 // For another family the email notice goes with the notices shown before the
                 // retry, so the cashier sees it before the new send.
                 if (avisoCorreoDueno != null)

@@ -967,7 +967,7 @@ namespace FacturacionWindows.Services {
             } else {
                 // With no invoice and no pending one, the case depends only on whether the repesca
                 // would take the owner.
-                objRevision.Caso = objRevision.DuenoLoTomaLaRepesca ? CasoLibreEnDian.DeLaRepesca : CasoLibreEnDian.BorradorVigente;
+                objRevision.Caso = objRevision.DuenoLoTomaLaRepesca ? CasoLibreEnDian.RepescaLoRecupera : CasoLibreEnDian.TenedorNoRegistrable;
             }
         }
 

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using FacturacionWindows.Enumeradores;
 using FacturacionWindows.Models;
 using Newtonsoft.Json;
 

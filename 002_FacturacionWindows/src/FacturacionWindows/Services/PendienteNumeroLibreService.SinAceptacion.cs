@@ -141,6 +141,12 @@ namespace FacturacionWindows.Services
             return fecha != null && fecha.Type == JTokenType.String && hora != null && hora.Type == JTokenType.String ? (string)fecha + " " + (string)hora : null;
         }
 
+        // El vencimiento que declara el documento enviado, sea de contado o de crédito.
+        internal static DateTime? VencimientoDelDocumento(JObject documento)
+        {
+            return RecuperacionBorradorService.VencimientoContado(documento) ?? RecuperacionBorradorService.VencimientoCredito(documento);
+        }
+
         private static string TextoDe(JToken dato)
         {
             return dato != null && dato.Type == JTokenType.String ? (string)dato : null;

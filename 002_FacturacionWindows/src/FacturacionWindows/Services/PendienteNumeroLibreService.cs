@@ -564,13 +564,13 @@ namespace FacturacionWindows.Services
             {
                 // The document is URL-escaped into the logs path, so a prefix with '/' or '?'
                 // cannot change the route.
-                return RecuperacionPendientesAutomatica.ConsultaProveedor.PedirInterpretado<IList<RespuestaSoenacModel>>("logs/" + Uri.EscapeDataString(documento), "POST", token, ct, LeerLogsEstricto);
+                return RecuperacionPendientesAutomatica.ConsultaProveedor.PedirInterpretado<IList<RespuestaSoenacModel>>("logs/" + Uri.EscapeDataString(documento), "POST", token, ct, RecuperacionPendientesAutomatica.ConsultaProveedor.LeerRespuestaProveedor);
             }
             public RespuestaSoenacModel Enviar(string json, string token, CancellationToken ct)
             {
                 JObject doc = ReglasRecuperacionBorrador.LeerEstricto(json);
                 string ruta = (string)doc["type_document_id"] == "14" ? "pos" : "invoice";
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://api-fiscal.example/api/ubl2.1/" + ruta);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create((System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://api-fiscal.example") + "/api/ubl2.1/" + ruta);
                 request.Method = "POST"; request.ContentType = "application/json"; request.Accept = "application/json";
                 // Redirects are off, so the token is never forwarded to another host.
                 request.Headers[HttpRequestHeader.Authorization] = "Bearer " + token; request.AllowAutoRedirect = false;

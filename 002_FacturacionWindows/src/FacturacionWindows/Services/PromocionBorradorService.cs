@@ -256,7 +256,7 @@ public class PromocionBorradorService
             if (evidenciaRecuperacion == null)
                 _repositorio.MarcarEstadoReserva(idFactura, "A", strDiagnosticoResumido,
                     IdResolucionBorrador,
-                    conRespuestaSoenac: blnRespuestaGuardada ? "" : null);
+                    respuestaCruda: blnRespuestaGuardada ? "" : null);
         });
 
         EjecutarPaso(objResultado, "descartar las copias de la venta", () =>
@@ -471,7 +471,7 @@ public class PromocionBorradorService
             objPendiente.IdFactura, strNumeroDefinitivo,
             objPendiente.IdCliente.Value, objPendiente.Uuid, strPdfBase64, enlacePortalPreparado);
         var aviso = AvisoPosterior.DeCorreoNoEnviado(strNumeroDefinitivo, strDocumento, objPendiente.IdFactura,
-            resultadoCorreo, fallaPropia: false);
+            resultadoCorreo, enBuscarFacturas: false);
         // Review items log their notice instead of showing it, so a batch does not stack dialogs
         // in front of the operator.
         if (objPendiente.DeLaRevision)
@@ -645,7 +645,7 @@ public class PromocionBorradorService
             "errors_messages_3=@errors_messages_3,JsonSoenac=@Json,RespuestaSoenac=@Evidencia," +
             "FechaModifico=GETDATE(),IdUsuarioModifico=@Usuario " +
             "WHERE Id=@Id AND uuid=@UuidAceptado AND EstadoNumeroReservado='A' AND status_code='00' AND " +
-            CandadoRecuperacionVenta.SqlMarca();
+            CandadoRecuperacionVenta.SqlMarca(null);
         using (var cn = PrioridadInterbloqueo.Nueva(AppConfig.GetConnectionString()))
         {
             int filas = ((IDbConnection)cn).Execute(sql, parametros, commandTimeout: 12);

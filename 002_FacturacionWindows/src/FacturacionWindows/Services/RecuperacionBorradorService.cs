@@ -22,7 +22,7 @@ namespace FacturacionWindows.Services
 {
     public sealed partial class RecuperacionBorradorService
     {
-        const string BaseApi = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/";
+        static readonly string BaseApi = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/";
         const int LimiteBytes = 4 * 1024 * 1024;
         const int LimiteDocumentos = 100;
         const int DiasMaximos = 7;
@@ -582,6 +582,44 @@ namespace FacturacionWindows.Services
             codigo + "|" + cantidad.ToString("G29", CultureInfo.InvariantCulture) + "|" +
             neto.ToString("0.00", CultureInfo.InvariantCulture);
         /// <summary>
+        /// The document that the logged entry accepted: the JSON sent (json_enviado of the recovery
+        /// evidence when there is one, else the given JSON) if the entry's payload is exactly it;
+        /// null otherwise.
+        /// </summary>
+        internal static string JsonAceptado(Logica.RespuestaSoenacModel entrada, string json, string evidencia,
+            string prefijo, int numero)
+        {
+            JObject marca = TieneEvidencia(evidencia) ? LeerEvidencia(evidencia) : null;
+            string enviado = marca != null && marca["json_enviado"] is JObject documento
+                ? documento.ToString(Formatting.None) : json;
+            return ReglasRecuperacionBorrador.PayloadExacto(entrada, prefijo, numero, enviado) ? enviado : null;
+        }
+        /// <summary>payment_due_date of the single cash payment form (payment_form_id 1), if any.</summary>
+        internal static DateTime? VencimientoContado(JObject documento) => Vencimiento(documento, "1");
+        /// <summary>payment_due_date of the single credit payment form (payment_form_id 2), if any.</summary>
+        internal static DateTime? VencimientoCredito(JObject documento) => Vencimiento(documento, "2");
+        static DateTime? Vencimiento(JObject documento, string forma)
+        {
+            var formas = documento?["payment_forms"] as JArray;
+            if (formas == null || formas.Count != 1 || !(formas[0] is JObject pago) ||
+                (string)pago["payment_form_id"] != forma || !(pago["payment_due_date"] is JValue fecha)) return null;
+            return DateTime.TryParseExact(Convert.ToString(fecha.Value, CultureInfo.InvariantCulture), "yyyy-MM-dd",
+                CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dia) ? dia : (DateTime?)null;
+        }
+        /// <summary>
+        /// A POS document (type 14) whose payable amount is the exact sum of the stored lines with
+        /// their taxes, while the stored TotalNeto was rounded commercially (at most 50 pesos away).
+        /// </summary>
+        static bool EsRedondeoComercialPos(JObject documento, CabeceraGuardada cabecera, List<LineaGuardada> lineas)
+        {
+            if ((string)documento["type_document_id"] != "14" ||
+                !decimal.TryParse((string)documento.SelectToken("legal_monetary_totals.payable_amount"),
+                    NumberStyles.Number, CultureInfo.InvariantCulture, out decimal payable) ||
+                lineas.Any(l => !l.ValorNeto.HasValue)) return false;
+            decimal exacto = lineas.Sum(l => l.ValorNeto.Value + (l.ValorIva ?? 0) + (l.ValorImpuestoConsumo ?? 0) + (l.ValorImpuestoSaludable ?? 0));
+            return Math.Abs(payable - exacto) <= 0.01m && Math.Abs(payable - cabecera.TotalNeto) <= 50m;
+        }
+        /// <summary>
         /// This throws unless the JSON has the stored buyer (digits only), exactly one payment form
         /// with the stored id, the same multiset of code, quantity and net lines, and a payable
         /// amount within 0.01 of TotalNeto. The only exception to the total check is when
@@ -787,7 +825,7 @@ namespace FacturacionWindows.Services
                 ["end_date"] = hasta.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
                 ["environment"] = new JObject { ["type_environment_id"] = 1 }
             };
-            byte[] exportado = Pedir("https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/logs/export",
+            byte[] exportado = Pedir(BaseApi + "logs/export",
                 token, rango.ToString(Formatting.None), "POST", 8000);
             var numeros = LeerNumerosReporte(exportado);
             // This stopwatch bounds the whole per-document loop at 40 seconds, on top of the

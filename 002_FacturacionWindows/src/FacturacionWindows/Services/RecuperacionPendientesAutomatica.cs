@@ -193,7 +193,7 @@ namespace FacturacionWindows.Services
         }
         internal sealed class ConsultaProveedor : IConsultaPendientesAutomatica
         {
-            private const string Base = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/";
+            private static readonly string Base = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/";
             public void ValidarEmpresa(string nit, string token, CancellationToken ct)
             {
                 JObject config = PedirInterpretado("config/" + nit, "GET", token, ct, LeerJsonProveedor);
@@ -315,7 +315,7 @@ namespace FacturacionWindows.Services
                                 // failure.
                                 if (respuesta.StatusCode != HttpStatusCode.OK)
                                     throw new InvalidDataException("Consulta sin respuesta documental.");
-                                Diagnostico.Registrar(EventoFiscal.CabeceraRecibida, httpStatus: (int)respuesta.StatusCode);
+                                Diagnostico.Registrar(EventoFiscal.CabeceraRecibida, codigo: (int)respuesta.StatusCode);
                                 byte[] parte = new byte[8192];
                                 int leido;
                                 while ((leido = entrada.Read(parte, 0, parte.Length)) > 0)
@@ -994,7 +994,7 @@ public EstadoPendientesAutomaticos EjecutarCiclo(CancellationToken token)
                         int borrador = Convert.ToInt32(Enumeradores.ResolucionesFacturasVenta.Borrador);
                         Diagnostico.Registrar(EventoFiscal.ReglasCargadas);
                         List<Pendiente> lote = LeerLotePendientes(c, borrador, token);
-                        Diagnostico.Registrar(EventoFiscal.CandidatosEncontrados, cantidad: lote.Count);
+                        Diagnostico.Registrar(EventoFiscal.CandidatosEncontrados, filas: lote.Count);
                         int consultas = 0, recuperados = 0;
                         bool validado = false;
                         List<string> estados = new List<string>();
@@ -1462,7 +1462,7 @@ public EstadoPendientesAutomaticos EjecutarCiclo(CancellationToken token)
                     Diagnostico.Registrar(EventoFiscal.AceptacionVerificada);
                     Diagnostico.Registrar(EventoFiscal.QrSolicitado);
                     string qr = string.IsNullOrWhiteSpace(respuesta.qr_data) ? null : PromocionBorradorService.GenerarQRBase64(respuesta.qr_data);
-                    Diagnostico.Registrar(EventoFiscal.QrGenerado, correcto: qr != null);
+                    Diagnostico.Registrar(EventoFiscal.QrGenerado, confirmado: qr != null);
                     if (qr == null) return false;
                     int borrador = Convert.ToInt32(Enumeradores.ResolucionesFacturasVenta.Borrador);
                     try
@@ -1617,7 +1617,7 @@ public EstadoPendientesAutomaticos EjecutarCiclo(CancellationToken token)
                         c.Execute("COMMIT;", commandTimeout: 3);
                     }
                     catch { Rollback(c); throw; }
-                    Diagnostico.Registrar(EventoFiscal.DatosGuardados, correcto: true);
+                    Diagnostico.Registrar(EventoFiscal.DatosGuardados, confirmado: true);
                     Comprobar(token);
                     Pendiente preparado = c.Query<Pendiente>("SELECT " + Campos + Tablas + " WHERE F.Id=@Id", new { Id = f.Id, Empresa = empresa, Borrador = borrador }, commandTimeout: 3).Single();
                     bool reconstruir = ((bool?)RecuperacionBorradorService.LeerEvidencia(preparado.Evidencia)?["pdf_reconstruir"]) == true;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using FacturacionWindows.Datos;
+using Datos;
 using FacturacionWindows.Models;
 using FacturacionWindows.Repositories;
 

@@ -362,7 +362,7 @@ namespace FacturacionWindows.Services
 
         /// <summary>Marca un número de una resolución como ocupado.</summary>
         public bool MarcarNumeroOcupado(int idBorrador, int idResolucion, int numero, string origen, string detalle,
-            bool desdeJson)
+            bool desdeJson = false)
         {
             return _repository.MarcarNumeroOcupado(idBorrador, idResolucion, numero, origen, detalle, desdeJson);
         }

@@ -25,7 +25,7 @@ namespace FacturacionWindows.Services
             /// </summary>
             internal static string Carpeta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Bradavel", "respuestas-sin-anotar");
 
-            private static readonly string MotivoSinRespuesta = "sin_respuesta_" + PendienteNumeroLibreService.MinutosEsperaReenvio + "_min";
+            internal static readonly string MotivoSinRespuesta = "sin_respuesta_" + PendienteNumeroLibreService.MinutosEsperaReenvio + "_min";
             internal const string DetalleSinClasificar = "respuesta recibida sin clasificar";
             private static readonly string[] CamposDelDocumento = { "number", "type_document_id", "date", "time" };
             private const string ContadorIlegible = "?";

@@ -15,7 +15,7 @@ namespace FacturacionWindows.Services
 {
     public class SoenacApiService
     {
-        private const string BASE_URL = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1";
+        private static readonly string BASE_URL = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1";
 
         /// <summary>
         /// Límite de caracteres de la respuesta del servidor que se conservan dentro del
@@ -101,7 +101,7 @@ namespace FacturacionWindows.Services
                         // On a timeout the answer is decided by the Windows proxy check, because a
                         // direct connect can fail where a proxied HTTP call would still get
                         // through.
-                        return ConsultaLogsSoenac.HayProxyDeWindowsPara(new Uri("https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/config/environment"), "HayConexionConSoenac", "sin respuesta en 3 s");
+                        return ConsultaLogsSoenac.HayProxyDeWindowsPara(new Uri(BASE_URL + "/config/environment"), "HayConexionConSoenac", "sin respuesta en 3 s");
                     }
 
                     // Wait can return true with the task faulted. Wait usually throws in that
@@ -109,7 +109,7 @@ namespace FacturacionWindows.Services
                     // reports true.
                     if (!tcp.Connected)
                     {
-                        return ConsultaLogsSoenac.HayProxyDeWindowsPara(new Uri("https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/config/environment"), "HayConexionConSoenac", "la conexión no quedó establecida");
+                        return ConsultaLogsSoenac.HayProxyDeWindowsPara(new Uri(BASE_URL + "/config/environment"), "HayConexionConSoenac", "la conexión no quedó establecida");
                     }
                 }
                 return true;
@@ -119,7 +119,7 @@ namespace FacturacionWindows.Services
                 // Wait wraps connect failures in an AggregateException; the inner message is the
                 // one that names the socket error.
                 var detalle = ex is AggregateException && ex.InnerException != null ? ex.InnerException.Message : ex.Message;
-                return ConsultaLogsSoenac.HayProxyDeWindowsPara(new Uri("https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/config/environment"), "HayConexionConSoenac", detalle);
+                return ConsultaLogsSoenac.HayProxyDeWindowsPara(new Uri(BASE_URL + "/config/environment"), "HayConexionConSoenac", detalle);
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
-using FacturacionWindows.Logica;
+using Logica;
 using FacturacionWindows.Models;
 using Newtonsoft.Json;
 

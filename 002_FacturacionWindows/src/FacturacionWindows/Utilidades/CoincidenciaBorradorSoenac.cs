@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using FacturacionWindows.Logica;
+using System.Linq;
+using Logica;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -335,6 +336,14 @@ namespace FacturacionWindows.Utilidades
             // The patched JSON is serialized again and sent through Coincide, so the acceptance,
             // uuid and number checks still apply.
             return Coincide(entrada, prefijo, numero, objRaiz.ToString(Formatting.None), out motivo);
+        }
+
+        /// <summary>
+        /// Only the digits of the text, in order; "" for null. "900.123.456-7" gives "9001234567".
+        /// </summary>
+        internal static string SoloDigitos(string texto)
+        {
+            return texto == null ? "" : new string(texto.Where(char.IsDigit).ToArray());
         }
 
         private static string Valor(Dictionary<string, string> dicValores, string clave)

@@ -26,7 +26,7 @@ namespace FacturacionWindows.Utilidades
         /// The prefix and number are appended directly with no separator. For example, "FE" and
         /// "15" end the path in "FE15".
         /// </summary>
-        public const string URL_LOGS = "https://dacn.apifacturacionelectronica.xyz/api/ubl2.1/logs/";
+        public static readonly string URL_LOGS = (System.Configuration.ConfigurationManager.AppSettings["SoenacUrl"] ?? "https://dacn.apifacturacionelectronica.xyz") + "/api/ubl2.1/logs/";
 
         /// <summary>
         /// Tiempo máximo que se espera para confirmar que hay algo escuchando en el servidor antes de
@@ -484,13 +484,13 @@ namespace FacturacionWindows.Utilidades
                 // La entrada aceptada se compara con el documento enviado.
                 bool hayJson = !string.IsNullOrWhiteSpace(jsonEnviado);
                 string motivoComparacion = "no hay documento de Bradavel con qué comparar";
-                // Without sent JSON the comparison is skipped, so the result is NoCoincide and the
+                // Without sent JSON the comparison is skipped, so the result is AceptadoAjeno and the
                 // motive keeps the default text above.
                 bool coincide = hayJson && CoincidenciaBorradorSoenac.Coincide(entrada, prefijo, numero, jsonEnviado, out motivoComparacion);
-                resultado.Estado = coincide ? EstadoLogs.Aceptado : EstadoLogs.NoCoincide;
+                resultado.Estado = coincide ? EstadoLogs.AceptadoPropio : EstadoLogs.AceptadoAjeno;
                 resultado.Motivo = motivoComparacion;
 
-                // NoCoincide nunca es aceptado: se marca si solo difiere la fecha/hora para que el operario decida a mano.
+                // AceptadoAjeno nunca es aceptado como propio: se marca si solo difiere la fecha/hora para que el operario decida a mano.
                 if (!coincide && hayJson)
                 {
                     string motivoFecha;
@@ -504,8 +504,8 @@ namespace FacturacionWindows.Utilidades
                     // para que el operario vea la evidencia y confirme a mano.
                     if (!CoincidenciaBorradorSoenac.EntradaEsComparable(entrada))
                     {
-                        // Marked for manual confirmation. The state stays NoCoincide and is never
-                        // promoted to Aceptado.
+                        // Marked for manual confirmation. The state stays AceptadoAjeno and is never
+                        // promoted to AceptadoPropio.
                         resultado.AceptadoNoComparable = true;
                         resultado.Motivo = "la entrada aceptada viene incompleta y no se pudo comparar (" + motivoComparacion + ")";
                     }

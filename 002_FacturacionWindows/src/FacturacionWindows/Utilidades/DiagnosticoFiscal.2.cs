@@ -58,6 +58,31 @@ namespace FacturacionWindows.Utilidades
         internal long FallosEscritura { get { return Interlocked.Read(ref fallosEscritura); } }
         internal int Pendientes { get { return Volatile.Read(ref pendientes); } }
 
+        /// <summary>
+        /// Queues a record for the worker without blocking the caller. Errors go to their own
+        /// queue, read first; a full queue drops the record and counts it in DescartadosCola.
+        /// </summary>
+        internal void Publicar(RegistroFiscal registro, bool esError)
+        {
+            Interlocked.Increment(ref publicando);
+            try
+            {
+                if (Volatile.Read(ref cerrado) != 0) return;
+                if (Interlocked.Increment(ref esError ? ref cantidadErrores : ref cantidadEventos) > (esError ? 2000 : 10000))
+                {
+                    Interlocked.Decrement(ref esError ? ref cantidadErrores : ref cantidadEventos);
+                    Interlocked.Increment(ref descartadosCola);
+                    return;
+                }
+                registro.secuencia = Interlocked.Increment(ref secuencia);
+                vacio.Reset();
+                Interlocked.Increment(ref pendientes);
+                (esError ? errores : eventos).Enqueue(registro);
+                despertar.Set();
+            }
+            finally { Interlocked.Decrement(ref publicando); }
+        }
+
         private void Trabajar()
         {
             try

@@ -298,6 +298,45 @@ namespace FacturacionWindows.Utilidades
                 throw new InvalidOperationException("Se esperaba un objeto JSON.");
             return documento;
         }
+
+        /// <summary>
+        /// The document with date and time set to now; a cash payment form (payment_form_id 1)
+        /// that declares payment_due_date gets today, as when the document was built. Nothing else
+        /// changes.
+        /// </summary>
+        static string ConFechaActual(string original, DateTime ahora)
+        {
+            var documento = LeerEstricto(original);
+            documento["date"] = ahora.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            documento["time"] = ahora.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+            if (documento["payment_forms"] is JArray formas)
+                foreach (JObject forma in formas.OfType<JObject>())
+                    if (TextoEscalar(forma["payment_form_id"]) == "1" && forma["payment_due_date"] != null)
+                        forma["payment_due_date"] = ahora.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            return documento.ToString(Formatting.None);
+        }
+
+        /// <summary>
+        /// True when the two documents could be the same sale: same buyer (digits only), same
+        /// payable amount and the same lines (code and quantity). A document that cannot be read
+        /// counts as a possible match, so it is never ignored.
+        /// </summary>
+        public static bool PuedeSerLaMismaVenta(string json, string otro)
+        {
+            JObject a, b;
+            try { a = Leer(json); b = Leer(otro); }
+            catch (Exception) { return true; }
+            if (a == null || b == null) return true;
+            Func<JObject, string> lineas = d => string.Join(";", ((d["invoice_lines"] as JArray) ?? new JArray())
+                .Select(l => TextoEscalar(l["code"]) + "|" + (decimal.TryParse(TextoEscalar(l["invoiced_quantity"]), NumberStyles.Number,
+                    CultureInfo.InvariantCulture, out decimal c) ? c.ToString("G29", CultureInfo.InvariantCulture) : TextoEscalar(l["invoiced_quantity"])))
+                .OrderBy(x => x, StringComparer.Ordinal));
+            Func<JObject, decimal?> total = d => decimal.TryParse(TextoEscalar(d.SelectToken("legal_monetary_totals.payable_amount")),
+                NumberStyles.Number, CultureInfo.InvariantCulture, out decimal t) ? t : (decimal?)null;
+            return CoincidenciaBorradorSoenac.SoloDigitos(TextoEscalar(a.SelectToken("customer.identification_number")))
+                    == CoincidenciaBorradorSoenac.SoloDigitos(TextoEscalar(b.SelectToken("customer.identification_number")))
+                && total(a) == total(b) && lineas(a) == lineas(b);
+        }
         /// <summary>
         /// No usa JObject.Parse porque Json.NET acepta duplicados con last-value-wins y
         /// puede fiscalizar un documento distinto del que el backend de soporte compara.

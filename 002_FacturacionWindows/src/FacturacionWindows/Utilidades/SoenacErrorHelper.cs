@@ -181,7 +181,7 @@ namespace FacturacionWindows.Utilidades
 
             try
             {
-                FacturacionWindows.Datos.Conexion dbHelper = new FacturacionWindows.Datos.Conexion();
+                Datos.Conexion dbHelper = new Datos.Conexion();
                 // Rows are tested in ascending Prioridad order and the first match stops the
                 // search, so a more specific key needs a lower Prioridad than a general key that
                 // it contains.
@@ -217,7 +217,7 @@ namespace FacturacionWindows.Utilidades
             }
         }
 
-        public static ResultadoErrorSoenac ProcesarErrorDesdeRespuesta(FacturacionWindows.Logica.RespuestaSoenacModel respuesta, DataRow rowCliente, string prefijoNumero)
+        public static ResultadoErrorSoenac ProcesarErrorDesdeRespuesta(Logica.RespuestaSoenacModel respuesta, DataRow rowCliente, string prefijoNumero)
         {
             var erroresTexto = new List<string>();
             if (respuesta.errors_messages != null)

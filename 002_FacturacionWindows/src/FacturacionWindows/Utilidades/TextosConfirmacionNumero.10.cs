@@ -3,12 +3,11 @@ using System.Net.Http;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using FacturacionWindows.Config;
-using FacturacionWindows.Logica;
+using Logica;
 using System.Data.SqlClient;
 using Dapper;
 using FacturacionWindows.Properties;
 using FacturacionWindows.Forms;
-using FacturacionWindows.Servicios;
 using FacturacionWindows.Utilidades;
 using Gma.QrCodeNet.Encoding;
 using System.Globalization;
@@ -50,7 +49,6 @@ namespace FacturacionWindows.Utilidades
             return decimal.Round(unidades, 3).ToString("#,##0.###", CulturaCO);
         }
 
-        private static readonly CultureInfo CulturaCO = CultureInfo.GetCultureInfo("es-CO");
 
         private enum CausaEnDuda
         {

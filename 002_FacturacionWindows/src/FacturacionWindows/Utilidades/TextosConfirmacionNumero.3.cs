@@ -144,7 +144,7 @@ namespace FacturacionWindows.Utilidades
             return "El borrador " + DescribirBorrador(numeroBorrador, idBorrador, fechaBorrador) +
                    " lleva " + Entero(horas) + " horas pendiente de respuesta de la DIAN con el número " + documento +
                    (pasadoElPlazo ? ". " : "; Bradavel seguirá consultándolo en los próximos envíos. ") +
-                   CierreSoporteEnValidacion(horas, conFrase: true);
+                   CierreSoporteEnValidacion(horas, horasYaDichas: true);
         }
 
         /// <summary>El número del borrador quedó en la DIAN con estado "En proceso": la validación
@@ -159,7 +159,7 @@ namespace FacturacionWindows.Utilidades
             return "El borrador " + DescribirBorrador(numeroBorrador, idBorrador, fechaBorrador) +
                    " lleva " + Entero(horas) + " horas en validación en la DIAN con el número " + documento +
                    " (estado 'En proceso')" + (pasadoElPlazo ? "" : "; Bradavel seguirá consultándolo en los próximos envíos") +
-                   ". No lo reutilice ni lo reenvíe. " + CierreSoporteEnValidacion(horas, conFrase: true);
+                   ". No lo reutilice ni lo reenvíe. " + CierreSoporteEnValidacion(horas, horasYaDichas: true);
         }
 
         // -------- Confirmación y borrado de la nota crédito de una anulación (F9) ------------
@@ -400,7 +400,7 @@ namespace FacturacionWindows.Utilidades
                        ") está en validación y todavía no aparece aceptado ni rechazado." +
                        "\n\nNo se crea la copia" +
                        (horas >= 48 ? ". " : "; Bradavel lo confirmará solo en los próximos envíos. ") +
-                       CierreSoporteEnValidacion(horas, conFrase: false);
+                       CierreSoporteEnValidacion(horas, horasYaDichas: false);
             }
             else
             {
@@ -477,13 +477,13 @@ namespace FacturacionWindows.Utilidades
             if (ClasesFallaEnvio.CategoriaDeLogs(c.UltimaRespuesta) != null)
                 return EnProcesoConConsultaCaida(c,
                     "No se crea la copia, para no facturar la misma venta dos veces.",
-                    "F8", desdeAceptacionDividida: false);
+                    "F8");
 
             int horas = c.MinutosDesdeInserto / 60;
             return "La DIAN todavía está validando este documento (" + c.Documento + "); no se puede reutilizar hasta que termine." +
                    (horas >= 48 ? "" : " Bradavel lo confirmará en los próximos envíos.") +
                    "\n\nNo se crea la copia, para no facturar la misma venta dos veces. " +
-                   CierreSoporteEnValidacion(horas, conFrase: false);
+                   CierreSoporteEnValidacion(horas, horasYaDichas: false);
         }
 
         /// <summary>Texto de F8 cuando el número quedó acotado por la regla de los 90 días y sigue en
@@ -527,7 +527,7 @@ namespace FacturacionWindows.Utilidades
             if (ClasesFallaEnvio.CategoriaDeLogs(c.UltimaRespuesta) == CategoriaFallaServidor.Rechazo)
                 return " Cuando soporte lo resuelva, use " + tecla + " de nuevo sobre este borrador." +
                        "\n\nEnvíe una foto de este mensaje a soporte.";
-            return "\n\n" + CierreSoporteEnValidacion(c.MinutosDesdeInserto / 60, conFrase: false);
+            return "\n\n" + CierreSoporteEnValidacion(c.MinutosDesdeInserto / 60, horasYaDichas: false);
         }
 
         /// <summary>Usa el texto de la regla de los 90 días solo cuando la última consulta no trae una
@@ -569,9 +569,9 @@ namespace FacturacionWindows.Utilidades
             {
                 pasadoElPlazo = horas >= 48;
                 msg += ", y la DIAN todavía está validando ese envío. No cree otra copia" +
-                       (pasadoElPlazo ? ". " + FraseSoportePasadoElPlazo(horas, 48, conFrase: false)
+                       (pasadoElPlazo ? ". " + FraseSoportePasadoElPlazo(horas, 48, horasYaDichas: false)
                                        : ": Bradavel lo confirmará automáticamente en los próximos envíos. " +
-                                         CierreSoporteEnValidacion(horas, conFrase: false));
+                                         CierreSoporteEnValidacion(horas, horasYaDichas: false));
             }
             else if (estado == "R")
                 msg += ", y ese envío todavía está en curso (o no terminó de registrarse). No cree otra copia: " +

@@ -19,7 +19,7 @@ namespace FacturacionWindows.Utilidades
                 // empty or null. The number 3 is printed from a literal and must match the
                 // review's real attempt limit.
                 sb.AppendLine(revision.Documento + " -> " + revision.Desenlace +
-                              (revision.Caso == CasoTenedorNumero.SinTenedores ? "" : " | caso " + revision.Caso) +
+                              (revision.Caso == CasoLibreEnDian.Ninguno ? "" : " | caso " + revision.Caso) +
                               (string.IsNullOrWhiteSpace(revision.EstadoRenglonActual) ? ""
                                   : " | renglón ahora: " + revision.EstadoRenglonActual.Trim()) +
                               " | candidato de la repesca: " +
@@ -59,7 +59,7 @@ namespace FacturacionWindows.Utilidades
                 }
                 // Los libres ocupados o cambiados que tienen tenedores dejan acá la misma
                 // línea que lee quien cambia el número en pantalla.
-                if (revision.Caso != CasoTenedorNumero.SinTenedores &&
+                if (revision.Caso != CasoLibreEnDian.Ninguno &&
                     (revision.Desenlace == DesenlaceLibreNoVigente.Ocupado ||
                      revision.Desenlace == DesenlaceLibreNoVigente.Cambio))
                 {
@@ -374,7 +374,7 @@ namespace FacturacionWindows.Utilidades
                 // Ocupado always goes to the highlights. Cambio only does when the number has
                 // holders, and a Cambio without holders falls through like any other outcome.
                 if (revision2.Desenlace == DesenlaceLibreNoVigente.Ocupado ||
-                    (revision2.Desenlace == DesenlaceLibreNoVigente.Cambio && revision2.Caso != CasoTenedorNumero.SinTenedores))
+                    (revision2.Desenlace == DesenlaceLibreNoVigente.Cambio && revision2.Caso != CasoLibreEnDian.Ninguno))
                     bandaNoVigentes.Add(revision2);
                 else if (actualizacionAplicada != null && !nombrados.Contains(revision2.Libre.Numero))
                     bandaNoSoportados.Add(revision2.Libre.Numero);

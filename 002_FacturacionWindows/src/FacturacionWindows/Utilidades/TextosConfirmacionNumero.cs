@@ -214,7 +214,7 @@ namespace FacturacionWindows.Utilidades
             return "Revisando el número " + documento + " antes de guardar la venta...";
         }
 
-        public static string MensajeCorreoCliente(string documento, string borrador)
+        public static string MensajeCorreoCliente(string documento, string borrador = null)
         {
             // A blank draft number means the document was not recovered from a draft, and the
             // shorter wording is used.
@@ -313,7 +313,7 @@ namespace FacturacionWindows.Utilidades
                 ". Bradavel volverá a consultar en " + Entero(segundosQueFaltan) + " s.";
         }
 
-        public static string DetalleIntento(int intento, ResultadoLogs ultimaRespuesta)
+        public static string DetalleIntento(int intento, ResultadoLogs ultimaRespuesta = null)
         {
             // The attempt number goes through Entero. The last response is added only when there
             // is one, so the first attempt shows just "Intento N".

@@ -31,7 +31,7 @@ namespace FacturacionWindows.Services.Busqueda
     // sean más rápidos.
     internal sealed class ProductSearchClient : IDisposable
     {
-        private const string Api = "https://portal.example/api/product-search/embeddings";
+        private static readonly string Api = (System.Configuration.ConfigurationManager.AppSettings["PortalUrl"] ?? "https://portal.example") + "/api/product-search/embeddings";
         private readonly SearchIdentity identity;
         private readonly SearchAccess access;
         private readonly HttpClient http;
@@ -126,7 +126,7 @@ namespace FacturacionWindows.Services.Busqueda
 
         internal async Task<SearchPermission> CheckPermission(CancellationToken ct)
         {
-            var json = await Post("https://portal.example/api/service-packages/validate", new { installationId = access.InstallationId, clientId = access.ClientId, nit = identity.Nit, feature = "ai" }, ct).ConfigureAwait(false);
+            var json = await Post((System.Configuration.ConfigurationManager.AppSettings["PortalUrl"] ?? "https://portal.example") + "/api/service-packages/validate", new { installationId = access.InstallationId, clientId = access.ClientId, nit = identity.Nit, feature = "ai" }, ct).ConfigureAwait(false);
             try
             {
                 if (json["allowed"] == null || json["allowed"].Type != JTokenType.Boolean || (string)json["feature"] != "ai" || json["checkedAt"] == null) throw new InvalidOperationException();
@@ -157,7 +157,7 @@ namespace FacturacionWindows.Services.Busqueda
             }
             // "final" tells the portal whether every filtered product already had a vector when
             // the candidates were ranked. Names are cut to 300 characters and references to 220.
-            var json = await Post("https://portal.example/api/product-search/meaning", new { installationId = access.InstallationId, clientId = access.ClientId, nit = identity.Nit, scope = identity.Scope, query, family, brand, final = batch.Ready == batch.Total, products = options.Select(p => new { id = p.Id, name = (p.Name ?? "").Length > 300 ? p.Name.Substring(0, 300) : p.Name, reference = (p.Reference ?? "").Length > 220 ? p.Reference.Substring(0, 220) : p.Reference ?? "", description = p.Description ?? "" }).ToArray() }, ct).ConfigureAwait(false);
+            var json = await Post((System.Configuration.ConfigurationManager.AppSettings["PortalUrl"] ?? "https://portal.example") + "/api/product-search/meaning", new { installationId = access.InstallationId, clientId = access.ClientId, nit = identity.Nit, scope = identity.Scope, query, family, brand, final = batch.Ready == batch.Total, products = options.Select(p => new { id = p.Id, name = (p.Name ?? "").Length > 300 ? p.Name.Substring(0, 300) : p.Name, reference = (p.Reference ?? "").Length > 220 ? p.Reference.Substring(0, 220) : p.Reference ?? "", description = p.Description ?? "" }).ToArray() }, ct).ConfigureAwait(false);
             if ((string)json["policy"] != "meaning-v1" || (bool?)json["permission"]?["allowed"] != true) throw new InvalidOperationException("AI_VERIFICATION_INVALID");
             string status = (string)json["decision"]?["status"];
             int[] ids = json["decision"]?["ids"]?.ToObject<int[]>();

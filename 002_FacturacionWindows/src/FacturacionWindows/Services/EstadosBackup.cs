@@ -1,0 +1,39 @@
+namespace FacturacionWindows.Services
+{
+    /// <summary>
+    /// Qué es un archivo .bak de la carpeta de copias, según su encabezado.
+    /// </summary>
+    public enum EstadoArchivoBackup
+    {
+        Desconocido,
+        NoExiste,
+        PropioCompleto,
+        Incompleto,
+        AjenoOMixto,
+        NoConfirmado,
+        Valido
+    }
+
+    /// <summary>
+    /// Resultado de comprobar un conjunto de la copia en el servidor.
+    /// </summary>
+    public enum EstadoComprobacionBackup
+    {
+        Desconocida,
+        Valida,
+        InvalidaComprobada,
+        Incoherente
+    }
+
+    /// <summary>
+    /// Si hay otra copia o restauración en curso sobre la base.
+    /// </summary>
+    public enum EstadoActividadBackup
+    {
+        Desconocida,
+        Libre,
+        SinActividad,
+        Ocupada,
+        EnCurso
+    }
+}
