@@ -13477,7 +13477,7 @@ INSERT INTO ParametrosSistema (IdEmpresa, CeInicial, CiInicial, DiasAvisoFVCredi
   CxPAVencerHomeAutomatico, ProductosDebajoInventarioMinimoHomeAutomatico, ReenviarFE, TipoGeneracionCodigo, TopePos,
   IdentificadorEmpresa, DigitoVerificadorEmisor, Direccion, Ciudad, Departamento, CodigoDepartamento, AmbienteFE,
   PrefijoNC, PrefijoND, MailContacto, IdMunicipioNE, SalarioMinimoLegal, AuxilioTransporteLegal, PorcentajeSaludLegal,
-  PorcentajePensionLegal, ProveedorFE, IdUsuarioInserto, IdUsuarioModifico)
+  PorcentajePensionLegal, ProveedorFE, TokenSoenac, ConnectionStringWindows, IdUsuarioInserto, IdUsuarioModifico)
 VALUES (1, 1, 1, 5, 1, 1,
   1, 1, 30, 1, 'GRACIAS POR SU COMPRA',
   1, 1, 30, 5, 30, -1, 1,
@@ -13489,7 +13489,7 @@ VALUES (1, 1, 1, 5, 1, 1,
   0, 0, 1, 1, 261870,
   '900123456', '8', 'CALLE 1 # 1-01', 'BOGOTÁ D.C.', 'BOGOTÁ D.C.', '11', '1',
   'NC', 'ND', 'empresa@example.com', 149, 1750905, 249095, 4,
-  4, '2', 1, 1)
+  4, '2', 'soenac-pruebas', 'DATA SOURCE=127.0.0.1;INITIAL CATALOG=LORMERA;USER ID=SA;PASSWORD=CHANGE_ME', 1, 1)
 GO
 
 INSERT INTO TablaRetenciones (IdTipo, Concepto, Base, Porcentaje, IdUsuarioInserto) VALUES (1, 'COMPRAS', 523740, 2.5, 1)

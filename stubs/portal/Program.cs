@@ -5,6 +5,9 @@
 //   vectors by feature hashing; a product matches when it holds every word of the query), and
 //   only for a paid "ai" package, as the portal does.
 // - customer-mail/link answers the customer page link for the invoice, client and mail sent.
+// - sync/estado and sync/items take the product sync agent's ingest key (Bearer snk_...): items
+//   are kept per key by type and origin key, each batch answers how many were accepted or
+//   rejected (and why), and the watermark is the latest modification date accepted so far.
 // Start: dotnet run --project stubs/portal -- --port 5082
 using System.Globalization;
 using System.Security.Cryptography;
@@ -14,6 +17,7 @@ using System.Text.RegularExpressions;
 
 int puerto = args.Length == 2 && args[0] == "--port" ? int.Parse(args[1], CultureInfo.InvariantCulture) : 5082;
 var pagados = new Dictionary<string, DateTimeOffset>(); // clientId|feature -> pagado hasta
+var sincronizados = new Dictionary<string, (Dictionary<string, JsonObject> Items, DateTime? Marca)>(); // llave snk_ -> ítems y marca de agua
 var builder = WebApplication.CreateBuilder();
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.WebHost.UseUrls("http://127.0.0.1:" + puerto);
@@ -21,9 +25,9 @@ var app = builder.Build();
 
 app.Use(async (ctx, siguiente) =>
 {
-    // The program sends its 64-hex access key as bearer; anything else is refused.
+    // The program sends its 64-hex access key as bearer (its snk_ ingest key on sync/); anything else is refused.
     if (!ctx.Request.Path.StartsWithSegments("/test") &&
-        !Regex.IsMatch(ctx.Request.Headers.Authorization.ToString(), @"\ABearer [A-Fa-f0-9]{64}\z"))
+        !Regex.IsMatch(ctx.Request.Headers.Authorization.ToString(), ctx.Request.Path.StartsWithSegments("/api/sync") ? @"\ABearer snk_\S+\z" : @"\ABearer [A-Fa-f0-9]{64}\z"))
     {
         ctx.Response.StatusCode = 401;
         await ctx.Response.WriteAsJsonAsync(new { code = "UNAUTHORIZED" });
@@ -96,6 +100,49 @@ app.MapPost("/api/customer-mail/link", async (HttpRequest req) =>
     string llave = req.Headers.Authorization.ToString().Substring(7);
     string huella = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(llave + "|" + cliente + "|" + factura + "|" + correo.ToLowerInvariant()))).ToLowerInvariant();
     return Results.Json(new { page_link = "https://portal.example/cliente#" + huella });
+});
+
+app.MapGet("/api/sync/estado", (HttpRequest req) =>
+{
+    DateTime? marca;
+    lock (sincronizados) marca = sincronizados.TryGetValue(req.Headers.Authorization.ToString().Substring(7), out var guardado) ? guardado.Marca : null;
+    return Results.Json(new JsonObject { ["MarcaAgua"] = marca?.ToString("o", CultureInfo.InvariantCulture), ["VersionContratoServidor"] = "1" });
+});
+
+app.MapPost("/api/sync/items", async (HttpRequest req) =>
+{
+    JsonObject c = await Leer(req);
+    JsonArray items = c?["Items"] as JsonArray;
+    if (items == null) return Results.Json(new { code = "INVALID_REQUEST" }, statusCode: 422);
+    string llave = req.Headers.Authorization.ToString().Substring(7);
+    var errores = new JsonArray();
+    int aceptados = 0;
+    lock (sincronizados)
+    {
+        var guardado = sincronizados.TryGetValue(llave, out var g) ? g : (new Dictionary<string, JsonObject>(), null);
+        foreach (JsonNode nodo in items)
+        {
+            JsonObject item = nodo as JsonObject ?? new JsonObject();
+            string clave = item["ClaveOrigen"]?.ToString(), tipo = item["TipoItem"]?.ToString();
+            bool conFecha = DateTime.TryParse(item["FechaModificacionOrigen"]?.ToString(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime fecha);
+            string error = tipo != "1" && tipo != "2" ? "TipoItem debe ser 1 (producto) o 2 (servicio)"
+                : string.IsNullOrWhiteSpace(clave) ? "falta ClaveOrigen"
+                : string.IsNullOrWhiteSpace(item["Nombre"]?.ToString()) ? "falta Nombre"
+                : item["PrecioVenta"] != null && !(item["PrecioVenta"] is JsonValue v && v.TryGetValue(out decimal precio) && precio >= 0) ? "PrecioVenta inválido"
+                : !conFecha ? "FechaModificacionOrigen inválida"
+                : null;
+            if (error != null) { errores.Add("Ítem " + tipo + "/" + clave + ": " + error); continue; }
+            guardado.Items[tipo + "|" + clave] = (JsonObject)item.DeepClone();
+            if (guardado.Marca == null || fecha > guardado.Marca) guardado.Marca = fecha;
+            aceptados++;
+        }
+        sincronizados[llave] = guardado;
+        return Results.Json(new JsonObject
+        {
+            ["Recibidos"] = items.Count, ["Aceptados"] = aceptados, ["Rechazados"] = items.Count - aceptados, ["Errores"] = errores,
+            ["MarcaAgua"] = guardado.Marca?.ToString("o", CultureInfo.InvariantCulture)
+        });
+    }
 });
 
 app.Run();

@@ -3,8 +3,10 @@
 // (422 with Laravel-style errors), numbers the document from its resolution, computes the
 // CUFE/CUDE/CUNE as a SHA-384 of the document's fields, applies a few DIAN rules (number in
 // range, number already processed, lines adding up), keeps every attempt and answers in the JSON
-// shape the program reads; /logs returns the kept attempts, /logs/export lists them as a
-// workbook, /mail/send accepts the mail request of a kept document.
+// shape the program reads; credit notes (credit-note, pos/credit-note) must reference a kept
+// accepted invoice by number and CUFE/CUDE and get a CUDE with the software PIN; /logs returns
+// the kept attempts, /logs/export lists them as a workbook, /mail/send accepts the mail request
+// of a kept document.
 // Start: dotnet run --project stubs/soenac -- --port 5081 --token TOKEN --nit 900123456
 using System.Globalization;
 using System.Security.Cryptography;
@@ -48,6 +50,8 @@ app.MapGet("/api/ubl2.1/config/{nit}", (string nit) =>
 
 app.MapPost("/api/ubl2.1/invoice", async (HttpRequest req) => await Documento(req, "invoice"));
 app.MapPost("/api/ubl2.1/pos", async (HttpRequest req) => await Documento(req, "pos"));
+app.MapPost("/api/ubl2.1/credit-note", async (HttpRequest req) => await Documento(req, "nc"));
+app.MapPost("/api/ubl2.1/pos/credit-note", async (HttpRequest req) => await Documento(req, "posnc"));
 app.MapPost("/api/payroll/{tipo}/{testSetId}", async (HttpRequest req, string tipo) =>
     tipo == "102" || tipo == "103" ? await Documento(req, "payroll" + tipo) : Results.NotFound());
 
@@ -93,10 +97,12 @@ async Task<IResult> Documento(HttpRequest req, string clase)
     if (cuerpo == null) return Invalido(new() { ["body"] = "El cuerpo debe ser un objeto JSON." });
     var errores = clase.StartsWith("payroll")
         ? Faltantes(cuerpo, "xml_sequence_number.number", "xml_sequence_number.prefix", "period.issue_date", "employee.identification_number", "accrued_total", "deductions_total", "total")
-        : Faltantes(cuerpo, "number", "date", "time", "customer.identification_number", "customer.name", "legal_monetary_totals.payable_amount", "legal_monetary_totals.line_extension_amount", "invoice_lines");
+        : Faltantes(cuerpo, "number", "date", "time", "customer.identification_number", "customer.name", "legal_monetary_totals.payable_amount", "legal_monetary_totals.line_extension_amount", Estado.Lineas(clase));
     if (clase == "invoice") errores = Union(errores, Faltantes(cuerpo, "resolution_id"));
     if (clase == "pos") errores = Union(errores, Faltantes(cuerpo, "resolution.prefix", "resolution.from", "resolution.to", "environment.pin"));
-    if (!clase.StartsWith("payroll") && cuerpo["invoice_lines"] is JsonArray lineas && lineas.Count == 0) errores["invoice_lines"] = "El campo invoice lines debe tener al menos 1 elementos.";
+    if (clase.EndsWith("nc")) errores = Union(errores, Faltantes(cuerpo, "resolution.prefix", "billing_reference.number", "billing_reference.uuid", "billing_reference.issue_date", "discrepancy_response.correction_concept_id"));
+    if (clase == "posnc") errores = Union(errores, Faltantes(cuerpo, "environment.pin"));
+    if (!clase.StartsWith("payroll") && cuerpo[Estado.Lineas(clase)] is JsonArray lineas && lineas.Count == 0) errores[Estado.Lineas(clase)] = "El campo " + Estado.Lineas(clase).Replace('_', ' ') + " debe tener al menos 1 elementos.";
     if (clase == "invoice" && errores.Count == 0 && estado.Resolucion((int)Estado.Numero(cuerpo["resolution_id"])) == null)
         errores["resolution_id"] = "El campo resolution id seleccionado es inválido.";
     if (errores.Count > 0) return Invalido(errores);
@@ -230,19 +236,22 @@ sealed class Estado
             bool nomina = clase.StartsWith("payroll");
             long numero = (long)Numero(nomina ? cuerpo["xml_sequence_number"]["number"] : cuerpo["number"]);
             JsonObject resolucion = clase == "invoice" ? Resolucion((int)Numero(cuerpo["resolution_id"]))
-                : clase == "pos" ? (JsonObject)cuerpo["resolution"] : null;
+                : clase == "pos" || clase.EndsWith("nc") ? (JsonObject)cuerpo["resolution"] : null;
             string prefijo = nomina ? (string)cuerpo["xml_sequence_number"]["prefix"] : (string)resolucion["prefix"];
             string documento = prefijo + numero.ToString(CultureInfo.InvariantCulture);
             int tipoAmbiente = cuerpo["environment"]?["type_environment_id"] != null ? (int)Numero(cuerpo["environment"]["type_environment_id"]) : ambiente;
 
             var reglas = new List<string>();
-            if (resolucion != null && (numero < (long)Numero(resolucion["from"]) || numero > (long)Numero(resolucion["to"])))
+            if (resolucion != null && !clase.EndsWith("nc") && (numero < (long)Numero(resolucion["from"]) || numero > (long)Numero(resolucion["to"])))
                 reglas.Add("Regla: FAD05b, Rechazo: El número " + documento + " no está dentro del rango de numeración autorizado.");
             if (intentos.Any(i => (bool?)i["is_valid"] == true && (string)i["number"] == documento && (string)i["class"] == Clase(clase)))
                 reglas.Add("Regla: 90, Rechazo: Documento procesado anteriormente.");
+            if (clase.EndsWith("nc") && !intentos.Any(i => (bool?)i["is_valid"] == true && (string)i["number"] == cuerpo["billing_reference"]["number"].ToString() &&
+                    (string)i["uuid"] == cuerpo["billing_reference"]["uuid"].ToString() && (string)i["class"] is "Invoice" or "PosElectronicInvoice"))
+                reglas.Add("Regla: CBF04, Rechazo: El documento referenciado " + cuerpo["billing_reference"]["number"] + " no existe o su CUFE/CUDE no coincide.");
             if (!nomina)
             {
-                decimal lineas = ((JsonArray)cuerpo["invoice_lines"]).Sum(l => Numero(l?["line_extension_amount"]));
+                decimal lineas = ((JsonArray)cuerpo[Lineas(clase)]).Sum(l => Numero(l?["line_extension_amount"]));
                 if (Math.Abs(lineas - Numero(cuerpo["legal_monetary_totals"]["line_extension_amount"])) > 1m)
                     reglas.Add("Regla: FAU04, Rechazo: El valor bruto no es la suma de los valores de las líneas.");
             }
@@ -258,13 +267,13 @@ sealed class Estado
                 "\nDocAdq: " + cliente + "\nValTolFac: " + total + "\nCUFE: " + codigo + "\nQRCode: https://catalogo-vpfe.dian.gov.co/document/searchqr?documentkey=" + codigo;
             string xml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Documento clase=\"" + Clase(clase) + "\"><ID>" + documento + "</ID><UUID>" + codigo +
                 "</UUID><IssueDate>" + fecha + "</IssueDate><IssueTime>" + hora + "-05:00</IssueTime><Total>" + total + "</Total></Documento>";
-            string nombre = (nomina ? "nie" : clase == "pos" ? "pos" : "fv") + opciones.Nit.PadLeft(10, '0') + "000" + DateTime.Now.ToString("yy") + (intentos.Count + 1).ToString("D8");
+            string nombre = (nomina ? "nie" : clase.EndsWith("nc") ? "nc" : clase == "pos" ? "pos" : "fv") + opciones.Nit.PadLeft(10, '0') + "000" + DateTime.Now.ToString("yy") + (intentos.Count + 1).ToString("D8");
 
             var entrada = new JsonObject
             {
                 ["is_valid"] = valido,
                 ["is_restored"] = false,
-                ["algorithm"] = nomina ? "CUNE-SHA384" : clase == "pos" ? "CUDE-SHA384" : "CUFE-SHA384",
+                ["algorithm"] = nomina ? "CUNE-SHA384" : clase == "invoice" ? "CUFE-SHA384" : "CUDE-SHA384",
                 ["class"] = Clase(clase),
                 ["number"] = documento,
                 ["uuid"] = valido ? codigo : null,
@@ -297,18 +306,18 @@ sealed class Estado
         }
     }
 
-    /// <summary>Campos del CUFE (factura) o CUDE (POS) en el orden del anexo técnico.</summary>
+    /// <summary>Campos del CUFE (factura) o CUDE (POS, notas crédito) en el orden del anexo técnico.</summary>
     private List<KeyValuePair<string, string>> CamposCufe(JsonObject cuerpo, string documento, string fecha, string hora, int tipoAmbiente, string clase, JsonObject resolucion)
     {
         var impuestos = new Dictionary<int, decimal> { [1] = 0m, [4] = 0m, [3] = 0m };
-        foreach (JsonNode linea in (JsonArray)cuerpo["invoice_lines"])
+        foreach (JsonNode linea in (JsonArray)cuerpo[Lineas(clase)])
             if (linea?["tax_totals"] is JsonArray totales)
                 foreach (JsonNode t in totales)
                 {
                     int id = (int)Numero(t?["tax_id"]);
                     if (impuestos.ContainsKey(id)) impuestos[id] += Numero(t["tax_amount"]);
                 }
-        string clave = clase == "pos" ? (string)cuerpo["environment"]["pin"] : (string)resolucion["technical_key"];
+        string clave = clase == "invoice" ? (string)resolucion["technical_key"] : (string)cuerpo["environment"]?["pin"] ?? (string)software["pin"];
         return new List<KeyValuePair<string, string>>
         {
             new("NumFac", documento), new("FecFac", fecha), new("HorFac", hora + "-05:00"),
@@ -380,9 +389,12 @@ sealed class Estado
         }
     }
 
-    private static string Clase(string clase) => clase == "pos" ? "PosElectronicInvoice" : clase.StartsWith("payroll") ? (clase == "payroll103" ? "AdjustmentPayroll" : "IndividualPayroll") : "Invoice";
+    private static string Clase(string clase) => clase == "pos" ? "PosElectronicInvoice" : clase == "nc" ? "CreditNote" : clase == "posnc" ? "PosCreditNote" : clase.StartsWith("payroll") ? (clase == "payroll103" ? "AdjustmentPayroll" : "IndividualPayroll") : "Invoice";
 
-    private static string Descripcion(string clase) => clase == "pos" ? "Factura POS electrónica" : clase.StartsWith("payroll") ? "Nómina Individual electrónica" : "Factura electrónica";
+    private static string Descripcion(string clase) => clase == "pos" ? "Factura POS electrónica" : clase.EndsWith("nc") ? "Nota Crédito electrónica" : clase.StartsWith("payroll") ? "Nómina Individual electrónica" : "Factura electrónica";
+
+    /// <summary>Las líneas del documento: las notas crédito las traen en credit_note_lines.</summary>
+    public static string Lineas(string clase) => clase.EndsWith("nc") ? "credit_note_lines" : "invoice_lines";
 
     private static string Monto(JsonNode nodo) => Numero(nodo).ToString("0.00", CultureInfo.InvariantCulture);
 

@@ -18,9 +18,12 @@ DO $$ BEGIN
 EXCEPTION WHEN duplicate_function THEN NULL; END $$;
 CREATE OR REPLACE FUNCTION nombre_t(n text) RETURNS text LANGUAGE sql STABLE AS
   'SELECT coalesce((SELECT nombre FROM _tsql_nombres WHERE nombre_pg = n), n)';
-CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql VOLATILE AS 'SELECT clock_timestamp()::timestamp(3)';
+CREATE OR REPLACE FUNCTION getdate() RETURNS timestamp LANGUAGE sql VOLATILE AS $f$
+  SELECT date_trunc('second', t) + make_interval(secs => round((extract(microseconds FROM t)::numeric % 1000000) * 300 / 1000000) / 300.0)
+  FROM (SELECT clock_timestamp()::timestamp AS t) x $f$;
 CREATE OR REPLACE FUNCTION sysdatetime() RETURNS timestamp LANGUAGE sql VOLATILE AS 'SELECT clock_timestamp()::timestamp';
-CREATE OR REPLACE FUNCTION getutcdate() RETURNS timestamp LANGUAGE sql VOLATILE AS 'SELECT (clock_timestamp() AT TIME ZONE ''UTC'')::timestamp(3)';
+CREATE OR REPLACE FUNCTION getutcdate() RETURNS timestamp LANGUAGE sql VOLATILE AS
+  'SELECT getdate() + (now() AT TIME ZONE ''UTC'' - now()::timestamp)';
 CREATE OR REPLACE FUNCTION newid() RETURNS uuid LANGUAGE sql VOLATILE AS 'SELECT gen_random_uuid()';
 CREATE OR REPLACE FUNCTION charindex(b text, s text, inicio int DEFAULT 1) RETURNS int LANGUAGE sql IMMUTABLE AS
   'SELECT CASE WHEN s IS NULL OR b IS NULL THEN NULL WHEN strpos(lower(substr(s, greatest(inicio,1))), lower(b)) = 0 THEN 0 ELSE strpos(lower(substr(s, greatest(inicio,1))), lower(b)) + greatest(inicio,1) - 1 END';
@@ -82,6 +85,14 @@ CREATE OR REPLACE FUNCTION datediff(u text, a timestamp, b timestamp) RETURNS in
 CREATE OR REPLACE FUNCTION datepart(u text, d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $f$
   SELECT CASE unidad_t(u) WHEN 'weekday' THEN extract(dow FROM d)::int + 1 WHEN 'dayofyear' THEN extract(doy FROM d)::int
     WHEN 'millisecond' THEN (extract(milliseconds FROM d)::int % 1000) ELSE date_part(unidad_t(u), d)::int END $f$;
+CREATE OR REPLACE FUNCTION datename(u text, d timestamp) RETURNS text LANGUAGE sql IMMUTABLE AS $f$
+  SELECT CASE unidad_t(u) WHEN 'month' THEN to_char(d, 'FMMonth') WHEN 'weekday' THEN to_char(d, 'FMDay') ELSE datepart(u, d)::text END $f$;
+CREATE OR REPLACE FUNCTION ts_mas_dias(d timestamp, n numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE AS 'SELECT d + make_interval(secs => n * 86400)';
+CREATE OR REPLACE FUNCTION ts_menos_dias(d timestamp, n numeric) RETURNS timestamp LANGUAGE sql IMMUTABLE AS 'SELECT d - make_interval(secs => n * 86400)';
+DO $$ BEGIN
+  CREATE OPERATOR + (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = ts_mas_dias);
+  CREATE OPERATOR - (LEFTARG = timestamp, RIGHTARG = numeric, FUNCTION = ts_menos_dias);
+EXCEPTION WHEN duplicate_function THEN NULL; END $$;
 CREATE OR REPLACE FUNCTION year(d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(year FROM d)::int';
 CREATE OR REPLACE FUNCTION month(d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(month FROM d)::int';
 CREATE OR REPLACE FUNCTION day(d timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT extract(day FROM d)::int';

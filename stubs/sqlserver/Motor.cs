@@ -38,11 +38,10 @@ public sealed partial class Sesion
 {
     NpgsqlConnection pg;
     public string BaseDatos = "master";
-    int tranCount; bool nocount, xactAbort; long rowcount; int fetchStatus = -1; object identidad; int savepoints;
+    int tranCount; bool nocount, xactAbort; long rowcount; int fetchStatus = -1; object identidad;
     readonly Dictionary<string, Cursor> cursores = new(StringComparer.OrdinalIgnoreCase);
     readonly Dictionary<string, string> identidades = new();
     int tablasVariable;
-    static readonly TSql160Parser Parser = new(true);
 
     // ------------------------------------------------------------------ PostgreSQL
     public static string CadenaPg = Environment.GetEnvironmentVariable("SQLSTUB_PG") ?? "Host=127.0.0.1;Port=5432;Username=postgres";
@@ -218,7 +217,7 @@ public sealed partial class Sesion
     public static TSqlScript Parsear(string texto)
     {
         lock (cache) if (cache.TryGetValue(texto, out var c)) return c;
-        var frag = Parser.Parse(new StringReader(texto), out var errores);
+        var frag = new TSql160Parser(true).Parse(new StringReader(texto), out var errores);
         if (errores.Count > 0)
         {
             var e = errores[0];
@@ -392,7 +391,6 @@ public sealed partial class Sesion
                 try { return EjecutarLista(tc.TryStatements.Statements, a); }
                 catch (ErrorSql e)
                 {
-                    if (xactAbort && tranCount > 0) { } // the transaction stays for the CATCH block to roll back
                     var previo = a.ErrorActual; a.ErrorActual = e;
                     try { return EjecutarLista(tc.CatchStatements.Statements, a); } finally { a.ErrorActual = previo; }
                 }
@@ -441,7 +439,15 @@ public sealed partial class Sesion
             case SetIdentityInsertStatement si:
                 if (!si.IsOn) SincronizarIdentidad(NuevoTraductor(a, si).NombreObjeto(si.Table));
                 return Flujo.Normal;
-            case SetCommandStatement: case SetTransactionIsolationLevelStatement: case SetRowCountStatement: case SetStatisticsStatement:
+            case SetCommandStatement sc:
+                foreach (var c in sc.Commands.OfType<GeneralSetCommand>().Where(c => c.CommandType == GeneralSetCommandType.LockTimeout))
+                {
+                    // SET LOCK_TIMEOUT n (ms, -1 = wait forever): a lock wait past it fails with 1222
+                    var ms = Convert.ToInt32(Evaluar(c.Parameter, a) ?? -1);
+                    Simple("SET lock_timeout = " + (ms < 0 ? 0 : Math.Max(ms, 1)));
+                }
+                return Flujo.Normal;
+            case SetTransactionIsolationLevelStatement: case SetRowCountStatement: case SetStatisticsStatement:
             case SetOnOffStatement: case GrantStatement: case DenyStatement: case RevokeStatement: case CheckpointStatement: case DbccStatement:
             case AlterDatabaseSetStatement: case AlterDatabaseStatement: case SetErrorLevelStatement: case SetTextSizeStatement:
                 return Flujo.Normal;

@@ -118,7 +118,7 @@ public sealed partial class Sesion
 
     void Reiniciar()
     {
-        try { if (tranCount > 0) { tranCount = 0; Simple("ROLLBACK"); } Simple("DISCARD TEMP"); Simple("SELECT pg_advisory_unlock_all()"); } catch { }
+        try { if (tranCount > 0) { tranCount = 0; Simple("ROLLBACK"); } Simple("DISCARD TEMP"); Simple("SELECT pg_advisory_unlock_all()"); Simple("SET lock_timeout = 0"); } catch { }
         nocount = false; xactAbort = false; cursores.Clear(); puntosGuardado.Clear(); identidades.Clear();
         o.U8(0xE3); o.U16(3); o.U8(18); o.U8(0); o.U8(0);
     }
@@ -169,6 +169,8 @@ public sealed partial class Sesion
             int n = l.U16(); string nombre; int id = 0;
             if (n == 0xFFFF) { id = l.U16(); nombre = id switch { 10 => "sp_executesql", 13 => "sp_prepexec", 12 => "sp_execute", 11 => "sp_prepare", _ => "sp_" + id }; }
             else nombre = l.Ucs2(n);
+            // [db].[dbo].[Proc] -> Proc
+            nombre = Regex.Matches(nombre, @"\[((?:[^\]]|\]\])*)\]|([^.\[\]]+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value.Replace("]]", "]") : m.Groups[2].Value.Trim()).LastOrDefault() ?? nombre;
             l.U16();
             var args = new List<Arg>();
             while (!l.Fin)
@@ -400,6 +402,14 @@ public sealed partial class Sesion
                     }
                 }
             case "sp_set_session_context": return 0;
+            case "xp_instance_regread":
+                {
+                    // only the backup folder is asked for: SQLSTUB_BACKUPDIR, by default a folder under /tmp
+                    var dir = Environment.GetEnvironmentVariable("SQLSTUB_BACKUPDIR") ?? Path.Combine(Path.GetTempPath(), "sqlserver-stub-backups");
+                    Directory.CreateDirectory(dir);
+                    if (args.Count > 3 && EscritorTds.ATexto(args[2].Valor).Equals("BackupDirectory", StringComparison.OrdinalIgnoreCase)) args[3].Valor = dir;
+                    return 0;
+                }
             case "sp_tablecollations_100": case "sp_tablecollations_90": case "sp_tablecollations":
                 Colaciones(EscritorTds.ATexto(args[0].Valor)); return 0;
             case "sp_stub_ensayar_lote": EnsayarLote(EscritorTds.ATexto(args[0].Valor)); return 0;

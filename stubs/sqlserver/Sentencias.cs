@@ -128,6 +128,9 @@ public sealed partial class Sesion
         var r = PgSentencia(Cte(t, ins) + sb.ToString());
         rowcount = r.Afectadas;
         if (ident != null && r.Filas.Count > 0) { a.Identidad = identidad = r.Filas[^1][^1]; QuitarUltima(r); }
+        // explicit values in the identity column (IDENTITY_INSERT): the sequence moves past them
+        if (ident != null && sp.Columns.Any(c => c.MultiPartIdentifier.Identifiers[^1].Value.Equals(ident, StringComparison.OrdinalIgnoreCase)) && r.Afectadas > 0)
+            SincronizarIdentidad(tabla);
         if (sp.OutputIntoClause != null) { Volcar(t, sp.OutputIntoClause, r); Hecho(0xC3, rowcount); return; }
         if (sp.OutputClause != null) { Enviar(r, sp.OutputClause.SelectColumns.Select(c => c is SelectScalarExpression se ? Traductor.NombreSalida(se) : "").ToList()); return; }
         Hecho(0xC3, rowcount);
@@ -204,10 +207,10 @@ public sealed partial class Sesion
         string sql;
         var sets = Sets(t, sp.SetClauses, a, null);
         string where = sp.WhereClause != null ? t.T(sp.WhereClause.SearchCondition) : null;
-        string desde = sp.FromClause != null ? CambioConFrom(t, sp.Target, sp.FromClause, out var real, out var refn) : null;
+        string real = null, refn = null;
+        string desde = sp.FromClause != null ? CambioConFrom(t, sp.Target, sp.FromClause, out real, out refn) : null;
         if (desde != null)
         {
-            real = null; CambioConFrom(t, sp.Target, sp.FromClause, out real, out refn);
             sql = "UPDATE " + real + " AS \"_u\" SET " + sets + " FROM " + desde + " WHERE \"_u\".ctid = " + refn + ".ctid" + (where != null ? " AND (" + where + ")" : "");
         }
         else

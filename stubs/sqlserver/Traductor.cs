@@ -341,7 +341,7 @@ public sealed class Traductor
                 {
                     "productversion" => "'15.0.2000.5'", "productlevel" => "'RTM'", "edition" => "'Developer Edition (64-bit)'", "engineedition" => "3",
                     "productmajorversion" => "'15'", "instancename" => "NULL::text", "ishadrenabled" or "isclustered" or "issingleuser" => "0",
-                    "collation" => "'SQL_Latin1_General_CP1_CI_AS'", "machinename" or "servername" or "computernamephysicalnetbios" => Literal(Environment.MachineName),
+                    "collation" => "'SQL_Latin1_General_CP1_CI_AS'", "instancedefaultdatapath" or "instancedefaultlogpath" => Literal(Path.GetTempPath()), "machinename" or "servername" or "computernamephysicalnetbios" => Literal(Environment.MachineName),
                     _ => "NULL::text"
                 };
             case "xact_state": return Literal(leerGlobal("XACT_STATE"));

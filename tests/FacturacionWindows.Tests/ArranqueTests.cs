@@ -8,19 +8,27 @@ using Xunit;
 
 namespace FacturacionWindows.Tests
 {
+    static class Servidor
+    {
+        // El servidor de pruebas (FACT_TEST_CONN, o 127.0.0.1 por omisión).
+        internal static string Nombre => Environment.GetEnvironmentVariable("FACT_TEST_CONN") is string cadena
+            ? new System.Data.SqlClient.SqlConnectionStringBuilder(cadena).DataSource : "127.0.0.1";
+    }
+
     // Cierra cada diálogo modal que se abra mientras corre un paso y anota su tipo.
     static class Dialogos
     {
         internal static List<string> Cerrando(Action paso)
         {
             var dialogos = new List<string>();
+            var vistos = new HashSet<Form>();
             using (Timer cerrar = new Timer { Interval = 300 })
             {
                 cerrar.Tick += (s, e) =>
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        dialogos.Add(f.GetType().Name);
+                        if (vistos.Add(f)) dialogos.Add(f.GetType().Name);
                         f.Close();
                     }
                 };
@@ -34,7 +42,7 @@ namespace FacturacionWindows.Tests
     // Arranque de Program.Main: la verificación del servidor antes de las migraciones y el login.
     public class ArranqueTests
     {
-        static readonly Type Programa = typeof(VariablesGlobales).Assembly.GetType("FacturacionWindows.Program");
+        static readonly Type Programa = typeof(FormBase).Assembly.GetType("FacturacionWindows.Program");
 
         // Corre un paso del arranque; un temporizador cierra cada diálogo modal que se abra y anota su tipo.
         static bool Arrancar(List<NegocioConexion> negocios, List<string> dialogos)
@@ -57,10 +65,10 @@ namespace FacturacionWindows.Tests
         public void ConServidorAlcanzableSigueAlLogin()
         {
             var dialogos = new List<string>();
-            var negocio = new NegocioConexion { Servidor = "127.0.0.1" };
+            var negocio = new NegocioConexion { Servidor = Servidor.Nombre };
             Assert.True(Arrancar(new List<NegocioConexion> { negocio }, dialogos));
             Assert.Empty(dialogos);
-            Assert.Equal("127.0.0.1", Datos.Conexion.ServidorActivo);
+            Assert.Equal(Servidor.Nombre, Datos.Conexion.ServidorActivo);
         }
     }
 
@@ -82,11 +90,11 @@ namespace FacturacionWindows.Tests
         [InlineData("cerrarSesionToolStripMenuItem", "Login")]
         public void LaOpcionAbreSuPantalla(string opcion, string pantalla)
         {
-            Datos.Conexion.InicializarConexion("127.0.0.1", true, null);
-            VariablesGlobales.IdEmpresa = VariablesGlobales.IdEmpresa ?? 1;
-            VariablesGlobales.IdUsuario = VariablesGlobales.IdUsuario ?? 1;
-            VariablesGlobales.IdPerfil = (int)Enumeradores.Perfiles.ADMINISTRADOR;
-            VariablesGlobales.TokenSoenac = VariablesGlobales.TokenSoenac ?? "soenac-pruebas";
+            Datos.Conexion.InicializarConexion(Servidor.Nombre, true, null);
+            Type globales = typeof(FormBase).Assembly.GetType("FacturacionWindows.VariablesGlobales");
+            foreach (var valor in new (string, object)[] { ("IdEmpresa", 1), ("IdUsuario", 1), ("IdPerfil", (int)Enumeradores.Perfiles.ADMINISTRADOR), ("TokenSoenac", "soenac-pruebas") })
+                if (globales.GetField(valor.Item1).GetValue(null) == null || valor.Item1 == "IdPerfil")
+                    globales.GetField(valor.Item1).SetValue(null, valor.Item2);
             var menu = new FormBase();
             menu.Show();
             var item = (ToolStripMenuItem)typeof(FormBase).GetField(opcion, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);

@@ -229,7 +229,7 @@ namespace FacturacionWindows
             this.ddlFacturasCompra1.TabIndex = 13;
             this.ddlFacturasCompra1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ddlFacturasCompra1.FormattingEnabled = true;
-            this.ddlFacturasCompra1.DisplayMember = "GeneradoPorFacturasCompra";
+            this.ddlFacturasCompra1.DisplayMember = "NumeroListado";
             this.ddlFacturasCompra1.ValueMember = "Id";
             // 
             // txtObservaciones
@@ -283,7 +283,7 @@ namespace FacturacionWindows
             this.ddlFacturasCompra5.TabIndex = 19;
             this.ddlFacturasCompra5.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ddlFacturasCompra5.FormattingEnabled = true;
-            this.ddlFacturasCompra5.DisplayMember = "GeneradoPorFacturasCompra";
+            this.ddlFacturasCompra5.DisplayMember = "NumeroListado";
             this.ddlFacturasCompra5.ValueMember = "Id";
             // 
             // txtConcepto4
@@ -322,7 +322,7 @@ namespace FacturacionWindows
             this.ddlFacturasCompra4.TabIndex = 23;
             this.ddlFacturasCompra4.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ddlFacturasCompra4.FormattingEnabled = true;
-            this.ddlFacturasCompra4.DisplayMember = "GeneradoPorFacturasCompra";
+            this.ddlFacturasCompra4.DisplayMember = "NumeroListado";
             this.ddlFacturasCompra4.ValueMember = "Id";
             // 
             // txtConcepto3
@@ -361,7 +361,7 @@ namespace FacturacionWindows
             this.ddlFacturasCompra3.TabIndex = 27;
             this.ddlFacturasCompra3.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ddlFacturasCompra3.FormattingEnabled = true;
-            this.ddlFacturasCompra3.DisplayMember = "GeneradoPorFacturasCompra";
+            this.ddlFacturasCompra3.DisplayMember = "NumeroListado";
             this.ddlFacturasCompra3.ValueMember = "Id";
             // 
             // txtConcepto2
@@ -400,7 +400,7 @@ namespace FacturacionWindows
             this.ddlFacturasCompra2.TabIndex = 31;
             this.ddlFacturasCompra2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ddlFacturasCompra2.FormattingEnabled = true;
-            this.ddlFacturasCompra2.DisplayMember = "GeneradoPorFacturasCompra";
+            this.ddlFacturasCompra2.DisplayMember = "NumeroListado";
             this.ddlFacturasCompra2.ValueMember = "Id";
             // 
             // ddlEmpleadosElaboro

@@ -129,7 +129,7 @@ namespace FacturacionWindows
             this.cboNegocio.TabIndex = 9;
             this.cboNegocio.Visible = false;
             // pictureBox1
-            this.pictureBox1.ErrorImage = ((System.Drawing.Image)(resources.GetObject("pictureBox1.ErrorImage")));
+            this.pictureBox1.ErrorImage = new System.Drawing.Bitmap(1, 1); // sin Login.resx: marcador en blanco
             this.pictureBox1.Image = FacturacionWindows.Properties.Resources.Logo;
             this.pictureBox1.Location = new System.Drawing.Point(232, 11);
             this.pictureBox1.Name = "pictureBox1";

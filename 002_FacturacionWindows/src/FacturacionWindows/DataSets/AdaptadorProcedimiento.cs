@@ -71,7 +71,7 @@ namespace FacturacionWindows
             }
         }
 
-        internal SqlConnection Connection
+        public SqlConnection Connection
         {
             get
             {
