@@ -7,3 +7,8 @@ bash sqlserver/start.sh
 bash soenac/start.sh
 bash portal/start.sh
 bash update/start.sh
+pg="${SQLSTUB_PGDATA:-/tmp/sqlserver-stub-pg}"
+if [ -z "$(psql -h "$pg" -p "${SQLSTUB_PGPORT:-54329}" -U postgres -Atc "SELECT 1 FROM pg_database WHERE datname='lormera'")" ]; then
+  (cd ../002_FacturacionWindows/Database &&
+   csharp -r:System.Data.dll -s CrearBase.csx "Data Source=127.0.0.1,${SQLSTUB_PORT:-1433};User ID=sa;Password=CHANGE_ME" LormeRa Esquema.sql)
+fi

@@ -490,7 +490,8 @@ CREATE TABLE [dbo].[Versiones] (
   Pagina nvarchar(250) null,
   Funcionalidad nvarchar(250) null,
   Fecha datetime null,
-  Version nvarchar(250) null
+  Version nvarchar(250) null,
+  Visible bit null
 )
 GO
 
@@ -9905,9 +9906,62 @@ BEGIN
   SET NOCOUNT ON;
   select
     T.*,
-    case when T.Anulado=1 then 'SI' else 'NO' end as AnuladoSiNo
+    case when T.Anulado=1 then 'SI' else 'NO' end as AnuladoSiNo,
+    PUC.Nombre as NombreCuentaBancoCheque,
+    PUC.Cuenta as CuentaBancoCheque,
+    PUC.Razon as RazonCuentaBancoCheque,
+    (select top 1 D.IdConceptoContable from CEDetalle D where D.IdCE = T.Id order by D.Id) as IdConceptoContable,
+    (select top 1 CC.Nombre from CEDetalle D inner join ConceptosContables CC on CC.Id = D.IdConceptoContable where D.IdCE = T.Id order by D.Id) as ConceptoContable,
+    EEL.Nombres as EmpleadoElaboro,
+    EEL.Nombres + ' ' + EEL.ApellidoPrimero + isnull(' ' + EEL.ApellidoSegundo, '') as EmpleadoElaboroCompleto,
+    ERE.Nombres + ' ' + ERE.ApellidoPrimero + isnull(' ' + ERE.ApellidoSegundo, '') as EmpleadoRevisoCompleto,
+    EAP.Nombres + ' ' + EAP.ApellidoPrimero + isnull(' ' + EAP.ApellidoSegundo, '') as EmpleadoAproboCompleto,
+    ECO.Nombres + ' ' + ECO.ApellidoPrimero + isnull(' ' + ECO.ApellidoSegundo, '') as EmpleadoContabilizoCompleto,
+    T.IdTipoPagadoA as IdTipoPagadoA1,
+    case T.IdTipoPagadoA when 1 then 'EMPLEADO' when 2 then 'OTRO' when 3 then 'PROVEEDOR' when 4 then 'CLIENTE' else '' end as TipoPagadoA,
+    case T.IdTipoPagadoA
+      when 1 then EPA.Nombres + ' ' + EPA.ApellidoPrimero + isnull(' ' + EPA.ApellidoSegundo, '')
+      when 3 then isnull(PPA.NombreComercial, PPA.RazonSocial)
+      when 4 then isnull(CPA.RazonSocial, '') + case when CPA.NombreComercial is null then '' else ' - ' + CPA.NombreComercial end + isnull(CPA.Nombres, '') + case when CPA.Apellidos is null then '' else ' ' + CPA.Apellidos end
+    end as PagadoA,
+    case T.IdTipoPagadoA
+      when 1 then EPA.NumIdentidad + ' - ' + EPA.Nombres + ' ' + EPA.ApellidoPrimero + isnull(' ' + EPA.ApellidoSegundo, '')
+      when 3 then PPA.NumIdentidad + ' - ' + isnull(PPA.NombreComercial, PPA.RazonSocial)
+      when 4 then CPA.NumeroDocumentoIdentidad + ' - ' + isnull(CPA.RazonSocial, '') + case when CPA.NombreComercial is null then '' else ' - ' + CPA.NombreComercial end + isnull(CPA.Nombres, '') + case when CPA.Apellidos is null then '' else ' ' + CPA.Apellidos end
+    end as PagadoACompleto,
+    case T.IdTipoPagadoA
+      when 1 then EPA.Nombres + ' ' + EPA.ApellidoPrimero + isnull(' ' + EPA.ApellidoSegundo, '')
+      when 2 then T.OtroPagadoA
+      when 3 then isnull(PPA.NombreComercial, PPA.RazonSocial)
+      when 4 then isnull(CPA.RazonSocial, '') + case when CPA.NombreComercial is null then '' else ' - ' + CPA.NombreComercial end + isnull(CPA.Nombres, '') + case when CPA.Apellidos is null then '' else ' ' + CPA.Apellidos end
+      else ''
+    end as PagadoATodos,
+    TIO.Valor as TipoIdentidadOtro,
+    PR.Nombre as Proyecto,
+    CIU.Mpio + ' - ' + CIU.Depto as Ciudad,
+    NC.IdFactura as IdFacturaVenta,
+    (select count(*) from CEDetalle D inner join FacturasCompra FC on FC.Id = D.IdFactura where D.IdCE = T.Id and FC.IdFormaPago = 1) as DetallesConFacturaContado,
+    isnull(PFC.NombreComercial, PFC.RazonSocial) as ProveedorFacturaCompra
   from CE T
+  left join Puc PUC on PUC.Id = T.IdCuentaBancoCheque
+  left join Empleados EEL on EEL.Id = T.IdEmpleadoElaboro
+  left join Empleados ERE on ERE.Id = T.IdEmpleadoReviso
+  left join Empleados EAP on EAP.Id = T.IdEmpleadoAprobo
+  left join Empleados ECO on ECO.Id = T.IdEmpleadoContabilizo
+  left join Empleados EPA on EPA.Id = T.IdPagadoA and T.IdTipoPagadoA = 1
+  left join Proveedores PPA on PPA.Id = T.IdPagadoA and T.IdTipoPagadoA = 3
+  left join Clientes CPA on CPA.Id = T.IdPagadoA and T.IdTipoPagadoA = 4
+  left join ValoresXTabla TIO on TIO.Id = T.IdTipoIdentidadOtro
+  left join Proyectos PR on PR.Id = T.IdProyecto
+  left join Ciudades CIU on CIU.Id = T.IdCiudad
+  left join NotasCredito NC on NC.Id = T.IdNc
+  left join FacturasCompra FCT on FCT.Id = T.IdFactura
+  left join Proveedores PFC on PFC.Id = FCT.IdProveedor
   where 1=1
+    and (@IdFacturaVenta is null or NC.IdFactura = @IdFacturaVenta)
+    and (@TotalInicial is null or T.Total >= @TotalInicial)
+    and (@TotalFinal is null or T.Total <= @TotalFinal)
+    and (@IdConceptosContables is null or exists (select 1 from CEDetalle D where D.IdCE = T.Id and ',' + @IdConceptosContables + ',' like '%,' + convert(nvarchar(20), D.IdConceptoContable) + ',%'))
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@Numero is null or T.Numero like '%' + @Numero + '%')
@@ -11481,9 +11535,22 @@ AS
 BEGIN
   SET NOCOUNT ON;
   select
-    T.*
+    T.*,
+    E.Nombres + ' ' + E.ApellidoPrimero + isnull(' ' + E.ApellidoSegundo, '') as NombreCompleto,
+    TC.Valor as TipoContrato,
+    year(T.FechaInicio) as Anho,
+    month(T.FechaInicio) as Mes,
+    MP.Valor as MedioPago,
+    TCB.Valor as TipoCuentaBanco,
+    (select max(A.Id) from Nominas A where A.IdDocumentoAjustado = T.Id) as IdDocumentoAjustadoPor
   from Nominas T
+  left join Empleados E on E.Id = T.IdEmpleado
+  left join ValoresXTabla TC on TC.Id = T.IdTipoContrato
+  left join ValoresXTabla MP on MP.Id = T.IdMedioPago
+  left join ValoresXTabla TCB on TCB.Id = T.IdTipoCuentaBanco
   where 1=1
+    and (@Anho is null or year(T.FechaInicio) = @Anho)
+    and (@Mes is null or month(T.FechaInicio) = @Mes)
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdEmpleado is null or T.IdEmpleado = @IdEmpleado)

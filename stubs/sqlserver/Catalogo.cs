@@ -3,7 +3,7 @@ namespace SqlServerStub;
 
 public static class Catalogo
 {
-    public const string Inicial = @"
+    public static readonly string Inicial = @"
 CREATE EXTENSION IF NOT EXISTS citext;
 CREATE EXTENSION IF NOT EXISTS pgcrypto;
 CREATE TABLE IF NOT EXISTS _tsql_nombres (nombre_pg text PRIMARY KEY, nombre text NOT NULL);
@@ -70,6 +70,14 @@ DO $$ DECLARE t text; BEGIN
   END LOOP;
 END $$;
 DROP FUNCTION IF EXISTS isnull(boolean, integer);
+-- ISNULL(x, '') converts '' to the type of x, as SQL Server does: 0 for numbers and bit, 1900-01-01 for dates
+DO $d$ DECLARE t text; BEGIN
+  FOREACH t IN ARRAY ARRAY['smallint','integer','bigint','double precision','real','boolean','timestamp','date'] LOOP
+    EXECUTE format($x$CREATE OR REPLACE FUNCTION isnull(a %1$s, b text) RETURNS %1$s LANGUAGE sql IMMUTABLE AS
+      $b$SELECT coalesce(a, CASE WHEN btrim(b) = '' THEN %2$s ELSE b::%1$s END)$b$$x$, t,
+      CASE WHEN t IN ('timestamp','date') THEN '''1900-01-01''::' || t ELSE '0::' || t END);
+  END LOOP;
+END $d$;
 CREATE OR REPLACE FUNCTION has_perms_by_name(a text, b text, c text) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT 1';
 CREATE OR REPLACE FUNCTION datediff(u text, a timestamp, b timestamp) RETURNS int LANGUAGE sql IMMUTABLE AS $f$
   SELECT CASE unidad_t(u)
@@ -122,7 +130,12 @@ CREATE OR REPLACE FUNCTION columnproperty(i int, c text, p text) RETURNS int LAN
 CREATE OR REPLACE FUNCTION object_definition(i int) RETURNS text LANGUAGE sql STABLE AS 'SELECT definicion FROM _tsql_modulos WHERE id = -i';
 CREATE OR REPLACE FUNCTION schema_name(i int DEFAULT 1) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT CASE i WHEN 4 THEN ''sys'' ELSE ''dbo'' END';
 CREATE OR REPLACE FUNCTION sessionproperty(p text) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT 1';
-CREATE OR REPLACE FUNCTION fileproperty(f text, p text) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT 0';
+CREATE OR REPLACE FUNCTION fileproperty(f text, p text) RETURNS int LANGUAGE sql STABLE AS $f$
+  SELECT CASE WHEN lower(f) = current_database() THEN CASE lower(p) WHEN 'spaceused' THEN
+        (SELECT (coalesce(sum(pg_relation_size(c.oid)), 0) / 8192)::int FROM pg_class c WHERE c.relkind IN ('r','i','t','m','S'))
+      WHEN 'isprimaryfile' THEN 1 WHEN 'islogfile' THEN 0 END
+    WHEN lower(f) = current_database() || '_log' THEN CASE lower(p) WHEN 'spaceused' THEN
+        (SELECT (coalesce(sum(size), 0) / 8192)::int FROM pg_ls_waldir()) WHEN 'isprimaryfile' THEN 0 WHEN 'islogfile' THEN 1 END END $f$;
 CREATE OR REPLACE FUNCTION applock_test(a text, b text, c text, d text) RETURNS int LANGUAGE sql IMMUTABLE AS 'SELECT 1';
 CREATE OR REPLACE FUNCTION parsename(s text, n int) RETURNS text LANGUAGE sql IMMUTABLE AS
   'SELECT nullif(replace(replace((string_to_array(s, ''.''))[array_length(string_to_array(s, ''.''), 1) - n + 1], ''['', ''''), '']'', ''''), '''')';
@@ -229,15 +242,40 @@ CREATE OR REPLACE VIEW sys.databases AS
   FROM pg_database WHERE datname NOT IN ('template0','template1','postgres');
 CREATE OR REPLACE FUNCTION db_id(n text DEFAULT NULL) RETURNS int LANGUAGE sql STABLE AS
   'SELECT database_id FROM sys.databases WHERE name = coalesce(n, current_database())';
-CREATE OR REPLACE VIEW sys.database_files AS SELECT 1 AS file_id, current_database()::citext AS name, 0 AS type, 'ROWS'::text AS type_desc, ''::text AS physical_name, 0 AS size;
-CREATE OR REPLACE VIEW sys.master_files AS SELECT 1 AS database_id, 1 AS file_id, current_database()::citext AS name, 'ROWS'::text AS type_desc, ''::text AS physical_name, 0 AS size, 0 AS type;
-CREATE OR REPLACE VIEW sys.database_recovery_status AS SELECT d.database_id, md5(d.name::text)::uuid AS database_guid, md5(d.name::text)::uuid AS family_guid, NULL::numeric AS last_log_backup_lsn FROM sys.databases d;
+CREATE OR REPLACE VIEW sys.database_files AS
+  SELECT 1 AS file_id, current_database()::citext AS name, 0 AS type, 'ROWS'::text AS type_desc,
+    current_setting('data_directory') || '/base/' || d.oid AS physical_name, (pg_database_size(d.oid) / 8192)::int AS size, -1 AS max_size, 'ONLINE'::text AS state_desc
+  FROM pg_database d WHERE d.datname = current_database()
+  UNION ALL SELECT 2, (current_database() || '_log')::citext, 1, 'LOG', current_setting('data_directory') || '/pg_wal',
+    (SELECT (coalesce(sum(size), 0) / 8192)::int FROM pg_ls_waldir()), -1, 'ONLINE';
+CREATE OR REPLACE VIEW sys.master_files AS
+  SELECT x.database_id, 1 AS file_id, x.name, 0 AS type, 'ROWS'::text AS type_desc,
+    current_setting('data_directory') || '/base/' || d.oid AS physical_name, (pg_database_size(d.oid) / 8192)::int AS size, 'ONLINE'::text AS state_desc
+  FROM sys.databases x JOIN pg_database d ON d.datname = x.name::text
+  UNION ALL SELECT x.database_id, 2, (x.name || '_log')::citext, 1, 'LOG', current_setting('data_directory') || '/pg_wal',
+    (SELECT (coalesce(sum(size), 0) / 8192)::int FROM pg_ls_waldir()), 'ONLINE' FROM sys.databases x;
+-- family: one per database creation (name and PostgreSQL oid), as BACKUP writes it in its header
+CREATE OR REPLACE VIEW sys.database_recovery_status AS SELECT x.database_id, md5(d.oid::text || ':' || d.datname)::uuid AS database_guid,
+  md5(d.datname || ':' || d.oid::text)::uuid AS family_guid, NULL::numeric AS last_log_backup_lsn FROM sys.databases x JOIN pg_database d ON d.datname = x.name::text;
 CREATE OR REPLACE VIEW sys.dm_exec_sessions AS SELECT pid AS session_id, usename::text AS login_name, coalesce(client_hostname, '')::text AS host_name, application_name::text AS program_name, pid AS host_process_id, state::text AS status, 1 AS database_id, backend_start::timestamp AS login_time, state_change::timestamp AS last_request_end_time, true AS is_user_process FROM pg_stat_activity WHERE backend_type = 'client backend';
-CREATE OR REPLACE VIEW sys.dm_exec_requests AS SELECT 0 AS session_id, ''::text AS command, ''::text AS status, NULL::text AS wait_type, 0 AS wait_time,
-  0 AS blocking_session_id, 0 AS total_elapsed_time, 0 AS cpu_time, 0::bigint AS logical_reads, 0::bigint AS reads, 0::bigint AS writes, NULL::bytea AS sql_handle,
-  0 AS percent_complete, 0 AS database_id, localtimestamp AS start_time WHERE false;
+-- requests: the PostgreSQL backends at work (background processes always, client sessions while running); pg_dump is a BACKUP
+CREATE OR REPLACE VIEW sys.dm_exec_requests AS
+  SELECT a.pid AS session_id,
+    (CASE WHEN a.application_name = 'pg_dump' THEN 'BACKUP DATABASE' WHEN a.backend_type <> 'client backend' THEN upper(a.backend_type)
+      ELSE upper(coalesce(substring(ltrim(a.query) FROM '^[A-Za-z]+'), 'AWAITING COMMAND')) END)::text AS command,
+    (CASE WHEN a.backend_type <> 'client backend' THEN 'background' WHEN a.wait_event_type = 'Lock' THEN 'suspended' ELSE 'running' END)::text AS status,
+    a.wait_event::text AS wait_type, (CASE WHEN a.wait_event IS NULL THEN 0 ELSE extract(epoch FROM clock_timestamp() - a.state_change) * 1000 END)::int AS wait_time,
+    coalesce((pg_blocking_pids(a.pid))[1], 0) AS blocking_session_id,
+    coalesce(extract(epoch FROM clock_timestamp() - coalesce(a.query_start, a.backend_start)) * 1000, 0)::int AS total_elapsed_time,
+    0 AS cpu_time, 0::bigint AS logical_reads, 0::bigint AS reads, 0::bigint AS writes, NULL::bytea AS sql_handle, 0 AS percent_complete,
+    coalesce((SELECT x.database_id FROM sys.databases x WHERE x.name = a.datname::text), 0) AS database_id,
+    coalesce(a.query_start, a.backend_start)::timestamp AS start_time
+  FROM pg_stat_activity a WHERE a.backend_type <> 'client backend' OR a.state = 'active' OR a.application_name = 'pg_dump';
 CREATE OR REPLACE FUNCTION sys.dm_exec_sql_text(h bytea) RETURNS TABLE(text text, dbid int, objectid int) LANGUAGE sql AS 'SELECT NULL::text, NULL::int, NULL::int WHERE false';
-CREATE OR REPLACE VIEW sys.dm_server_services AS SELECT ''::text AS servicename, ''::text AS service_account WHERE false;
+-- the service is this stand-in: its process, the account it runs under (the one that writes backup files)
+CREATE OR REPLACE VIEW sys.dm_server_services AS SELECT 'SQL Server (MSSQLSERVER)'::text AS servicename, 'Automatic'::text AS startup_type_desc,
+  'Running'::text AS status_desc, " + Environment.ProcessId + @" AS process_id, " + Traductor.Literal(Environment.UserName) + @"::text AS service_account,
+  " + Traductor.Literal(Environment.ProcessPath ?? "") + @"::text AS filename;
 CREATE OR REPLACE VIEW sys.crypt_properties AS SELECT 0 AS major_id, 0 AS class WHERE false;
 ";
 }

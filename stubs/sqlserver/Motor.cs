@@ -267,7 +267,7 @@ public sealed partial class Sesion
         "@@TRANCOUNT" => tranCount,
         "@@FETCH_STATUS" => fetchStatus,
         "@@ERROR" => 0,
-        "@@SPID" => 51,
+        "@@SPID" => pg.ProcessID,
         "@@SERVERNAME" => Environment.MachineName,
         "@@SERVICENAME" => "MSSQLSERVER",
         "@@VERSION" => "Microsoft SQL Server 2019 (stand-in over PostgreSQL)",

@@ -297,9 +297,7 @@ public sealed partial class Sesion
         foreach (var c in d.ColumnDefinitions)
         {
             if (c.ComputedColumnExpression != null)
-            {
-                partes.Add(Traductor.Nombre(c.ColumnIdentifier.Value) + " citext"); continue;
-            }
+                throw new ErrorSql(50000, "Columnas calculadas no soportadas por el servidor sustituto: " + c.ColumnIdentifier.Value);
             partes.Add(t.T(c));
             if (c.DefaultConstraint?.ConstraintIdentifier != null)
                 Pg("INSERT INTO _tsql_defaults VALUES (" + Traductor.Literal(c.DefaultConstraint.ConstraintIdentifier.Value) + ", " + Traductor.Literal(tabla) + ", " + Traductor.Literal(c.ColumnIdentifier.Value.ToLowerInvariant()) + ") ON CONFLICT (nombre) DO UPDATE SET tabla = EXCLUDED.tabla, columna = EXCLUDED.columna");

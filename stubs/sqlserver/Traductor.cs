@@ -15,6 +15,7 @@ public sealed class Traductor
     readonly Dictionary<TSqlFragment, int> orden = new();
     readonly HashSet<TSqlFragment> enCurso = new();
     readonly HashSet<int> saltar = new();
+    readonly HashSet<QueryExpression> enUnion = new();
     /// <summary>Column names of OUTPUT clauses are emitted without INSERTED./DELETED.</summary>
     bool sinPseudoTabla;
 
@@ -40,8 +41,22 @@ public sealed class Traductor
                 case UniqueConstraintDefinition u when u.IndexOptions.Count > 0: SaltarOpciones(u.IndexOptions[0].FirstTokenIndex, u.IndexOptions[^1].LastTokenIndex); break;
                 case CreateIndexStatement ci when ci.IndexOptions.Count > 0: SaltarOpciones(ci.IndexOptions[0].FirstTokenIndex, ci.IndexOptions[^1].LastTokenIndex); break;
                 case FileGroupOrPartitionScheme f: SaltarAntes(f.FirstTokenIndex, TSqlTokenType.On); Saltar(f); break;
+                case BinaryQueryExpression bq: enUnion.Add(bq.FirstQueryExpression); enUnion.Add(bq.SecondQueryExpression); break;
+                // text constants compared with text constants: compared as citext, case-insensitive like the default collation
+                case BooleanComparisonExpression bc when TextoFijo(bc.FirstExpression) && TextoFijo(bc.SecondExpression): aCitext.Add(bc.FirstExpression); break;
+                case InPredicate ip when ip.Subquery == null && TextoFijo(ip.Expression) && ip.Values.All(TextoFijo): aCitext.Add(ip.Expression); break;
+                case SimpleCaseExpression sc when TextoFijo(sc.InputExpression) && sc.WhenClauses.All(w => TextoFijo(w.WhenExpression)): aCitext.Add(sc.InputExpression); break;
             }
         }
+    }
+
+    readonly HashSet<ScalarExpression> aCitext = new();
+
+    bool TextoFijo(ScalarExpression e)
+    {
+        if (e is StringLiteral) return true;
+        if (e is not VariableReference v) return false;
+        try { return leerVariable(v.Name) is string; } catch (ErrorSql) { return false; }
     }
 
     void Saltar(TSqlFragment f) { for (int i = f.FirstTokenIndex; i <= f.LastTokenIndex; i++) saltar.Add(i); }
@@ -172,11 +187,11 @@ public sealed class Traductor
             case Identifier id: return Nombre(id.Value);
             case SelectSetVariable sv: return T(sv.Expression);
             case SchemaObjectName so: return NombreObjeto(so);
-            case VariableReference v: return Literal(leerVariable(v.Name));
+            case VariableReference v: return Literal(leerVariable(v.Name)) + (aCitext.Contains(v) ? "::citext" : "");
             case GlobalVariableExpression g: return Literal(leerGlobal(g.Name));
             case ColumnReferenceExpression c: return Columna(c);
             case DataTypeReference dt: return TipoPg(dt);
-            case StringLiteral s: return Literal(s.Value);
+            case StringLiteral s: return Literal(s.Value) + (aCitext.Contains(s) ? "::citext" : "");
             case CastCall c: return "CAST(" + T(c.Parameter) + " AS " + TipoPg(c.DataType) + ")";
             case TryCastCall c: return "CAST(" + T(c.Parameter) + " AS " + TipoPg(c.DataType) + ")";
             case ConvertCall c: return Convertir(c.DataType, c.Parameter, c.Style);
@@ -432,6 +447,7 @@ public sealed class Traductor
         if (q.TopRowFilter != null) Saltar(q.TopRowFilter);
         var sb = new StringBuilder(Propio(q));
         sb.Append(limite);
+        if (limite != "" && enUnion.Contains(q)) return "(" + sb + ")";
         return sb.ToString();
     }
 

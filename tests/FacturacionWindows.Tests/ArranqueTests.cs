@@ -8,7 +8,7 @@ using Xunit;
 
 namespace FacturacionWindows.Tests
 {
-    static class Servidor
+    static class ServidorArranque
     {
         // El servidor de pruebas (FACT_TEST_CONN, o 127.0.0.1 por omisión).
         internal static string Nombre => Environment.GetEnvironmentVariable("FACT_TEST_CONN") is string cadena
@@ -16,7 +16,7 @@ namespace FacturacionWindows.Tests
     }
 
     // Cierra cada diálogo modal que se abra mientras corre un paso y anota su tipo.
-    static class Dialogos
+    static class DialogosArranque
     {
         internal static List<string> Cerrando(Action paso)
         {
@@ -49,7 +49,7 @@ namespace FacturacionWindows.Tests
         {
             MethodInfo verificar = Programa.GetMethod("VerificarConfiguracionServidor", BindingFlags.NonPublic | BindingFlags.Static);
             bool resultado = false;
-            dialogos.AddRange(Dialogos.Cerrando(() => resultado = (bool)verificar.Invoke(null, new object[] { negocios })));
+            dialogos.AddRange(DialogosArranque.Cerrando(() => resultado = (bool)verificar.Invoke(null, new object[] { negocios })));
             return resultado;
         }
 
@@ -65,10 +65,10 @@ namespace FacturacionWindows.Tests
         public void ConServidorAlcanzableSigueAlLogin()
         {
             var dialogos = new List<string>();
-            var negocio = new NegocioConexion { Servidor = Servidor.Nombre };
+            var negocio = new NegocioConexion { Servidor = ServidorArranque.Nombre };
             Assert.True(Arrancar(new List<NegocioConexion> { negocio }, dialogos));
             Assert.Empty(dialogos);
-            Assert.Equal(Servidor.Nombre, Datos.Conexion.ServidorActivo);
+            Assert.Equal(ServidorArranque.Nombre, Datos.Conexion.ServidorActivo);
         }
     }
 
@@ -90,7 +90,7 @@ namespace FacturacionWindows.Tests
         [InlineData("cerrarSesionToolStripMenuItem", "Login")]
         public void LaOpcionAbreSuPantalla(string opcion, string pantalla)
         {
-            Datos.Conexion.InicializarConexion(Servidor.Nombre, true, null);
+            Datos.Conexion.InicializarConexion(ServidorArranque.Nombre, true, null);
             Type globales = typeof(FormBase).Assembly.GetType("FacturacionWindows.VariablesGlobales");
             foreach (var valor in new (string, object)[] { ("IdEmpresa", 1), ("IdUsuario", 1), ("IdPerfil", (int)Enumeradores.Perfiles.ADMINISTRADOR), ("TokenSoenac", "soenac-pruebas") })
                 if (globales.GetField(valor.Item1).GetValue(null) == null || valor.Item1 == "IdPerfil")
@@ -98,15 +98,69 @@ namespace FacturacionWindows.Tests
             var menu = new FormBase();
             menu.Show();
             var item = (ToolStripMenuItem)typeof(FormBase).GetField(opcion, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
-            List<string> dialogos = Dialogos.Cerrando(() =>
+            List<string> dialogos = DialogosArranque.Cerrando(() =>
             {
                 item.PerformClick();
                 for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(100); }
             });
             Form abierta = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == pantalla);
             Assert.NotNull(abierta);
-            abierta.Close();
             Assert.Empty(dialogos);
+            // Al cerrar, el login valida la contraseña vacía y avisa: ese aviso también se cierra.
+            DialogosArranque.Cerrando(() => { abierta.Close(); menu.Close(); Application.DoEvents(); });
+        }
+    }
+
+    // Un documento soporte guardado en su pantalla aparece en la búsqueda por su número, con el
+    // neto ya descontada la retención.
+    public class DocumentoSoporteTests
+    {
+        static T Control<T>(Form f, string nombre) => (T)f.GetType().GetField(nombre, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(f);
+        static void Clic(Form f, string manejador) => f.GetType().GetMethod(manejador, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { null, EventArgs.Empty });
+
+        [Fact]
+        public void SeGuardaYSeEncuentraPorSuNumero()
+        {
+            Datos.Conexion.InicializarConexion(ServidorArranque.Nombre, true, null);
+            Type globales = typeof(FormBase).Assembly.GetType("FacturacionWindows.VariablesGlobales");
+            if (globales.GetField("IdEmpresa").GetValue(null) == null) globales.GetField("IdEmpresa").SetValue(null, 1);
+            string numero = "DS" + new Random().Next(100000, 999999);
+            var proveedor = new Logica.Proveedores { IdEmpresa = 1, IdTipoIdentidad = 1, NumIdentidad = numero, NombreComercial = "PROVEEDOR " + numero, RazonSocial = "PROVEEDOR " + numero, Activo = true };
+            proveedor.IngresarProveedores();
+            using (var cn = new System.Data.SqlClient.SqlConnection(Datos.Conexion.ConnectionStringActivo))
+            using (var cmd = new System.Data.SqlClient.SqlCommand("IF NOT EXISTS (SELECT 1 FROM ResolucionesFacturaVenta WHERE Tipo = @Tipo AND Activo = 1) INSERT INTO ResolucionesFacturaVenta (Id, IdEmpresa, NumeroInicial, NumeroFinal, NumeroActual, Activo, Orden, Prefijo, Resolucion, Tipo, FechaInserto, FechaModifico) VALUES (@Id, 1, 1, 1000, 1, 1, 99, 'DS', 'DOCUMENTO SOPORTE', @Tipo, GETDATE(), GETDATE())", cn))
+            {
+                cmd.Parameters.AddWithValue("@Id", 990011);
+                cmd.Parameters.AddWithValue("@Tipo", (int)Enumeradores.TiposResolucionesFacturasVenta.DocumentoSoporte);
+                cn.Open();
+                cmd.ExecuteNonQuery();
+            }
+
+            var ingresar = new IngresarDocumentoSoporte();
+            List<string> dialogos = DialogosArranque.Cerrando(() =>
+            {
+                ingresar.Show();
+                ingresar.CargarComboProveedor(proveedor.IdGenerado);
+                Control<TextBox>(ingresar, "txtNumero").Text = numero;
+                Control<TextBox>(ingresar, "txtTotalBruto").Text = "100000";
+                Control<TextBox>(ingresar, "txtPorcentajeReteRenta").Text = "2";
+                Clic(ingresar, "btnGuardar_Click");
+            });
+            ingresar.Close();
+            Assert.Equal(new[] { "MessageBoxForm" }, dialogos);
+
+            var buscar = new BuscarDocumentosSoporteElectronicos();
+            Assert.Empty(DialogosArranque.Cerrando(() =>
+            {
+                buscar.Show();
+                Control<TextBox>(buscar, "txtNumero").Text = numero;
+                Clic(buscar, "btnBuscarDocumentosSoporte_Click");
+            }));
+            var filas = (System.Data.DataTable)Control<DataGridView>(buscar, "grvDocumentosSoporte").DataSource;
+            buscar.Close();
+            Assert.Single(filas.Rows);
+            Assert.Equal(proveedor.IdGenerado, Convert.ToInt32(filas.Rows[0]["IdProveedor"]));
+            Assert.Equal(98000m, Convert.ToDecimal(filas.Rows[0]["TotalNeto"]));
         }
     }
 }

@@ -25,12 +25,13 @@ namespace FacturacionWindows
                 try
                 {
                     DataTable detalle = VariablesGlobales.FacturasVentaDetalle;
+                    int? intIdModificar = VariablesGlobales.IdFacturasVentaModificar;
                     string strError = "";
                     if (ddlClientes.SelectedValue == null || ddlClientes.SelectedValue.ToString() == "-1")
                         strError = "El Cliente es requerido.";
                     else if (detalle == null || detalle.Rows.Count == 0)
                         strError = "La Factura de Venta debe tener al menos un ítem.";
-                    else if (EsContado() && decimal.Round(SumarMediosPago(), 2) < ValorDe(txtTotalAPagar.Text))
+                    else if (EsContado() && !intIdModificar.HasValue && decimal.Round(SumarMediosPago(), 2) < ValorDe(txtTotalAPagar.Text))
                         strError = "Los medios de pago no cubren el Total a Pagar.";
                     if (strError.Length > 0)
                     {
@@ -82,15 +83,34 @@ namespace FacturacionWindows
                     objFactura.DineroDevuelto = ValorDe(txtDineroDevuelto.Text);
                     objFactura.Observaciones = txtObservaciones.Text;
                     objFactura.Anulado = false;
-                    if (ddlEmpleadoElaboro.SelectedValue != null && ddlEmpleadoElaboro.SelectedValue.ToString() != "-1")
-                        objFactura.IdEmpleadoElaboro = Convert.ToInt32(ddlEmpleadoElaboro.SelectedValue);
+                    objFactura.IdEmpleadoElaboro = EmpleadoElaboro();
                     objFactura.IdUsuarioInserto = VariablesGlobales.IdUsuario;
                     objFactura.IdUsuarioModifico = VariablesGlobales.IdUsuario;
                     objFactura.ValidarDecimalesGuardado();
 
                     _guardado.IniciarPersistencia();
-                    objFactura.IngresarFacturasVenta();
-                    int intIdFactura = objFactura.IdGenerado;
+                    int intIdFactura;
+                    if (intIdModificar.HasValue)
+                    {
+                        // La factura modificada conserva su número: se actualiza y se reemplaza su detalle.
+                        objFactura.Id = intIdModificar;
+                        objFactura.ModificarFacturasVentaWindows();
+                        intIdFactura = intIdModificar.Value;
+                        Logica.FacturasVentaDetalle objDetalleAnterior = new Logica.FacturasVentaDetalle();
+                        objDetalleAnterior.IdFacturaVenta = intIdFactura;
+                        objDetalleAnterior.ConsultarFacturasVentaDetalle();
+                        foreach (DataRow filaAnterior in objDetalleAnterior.DT.Rows)
+                        {
+                            Logica.FacturasVentaDetalle objBorrar = new Logica.FacturasVentaDetalle();
+                            objBorrar.Id = Convert.ToInt32(filaAnterior["Id"]);
+                            objBorrar.EliminarFacturasVentaDetalle();
+                        }
+                    }
+                    else
+                    {
+                        objFactura.IngresarFacturasVenta();
+                        intIdFactura = objFactura.IdGenerado;
+                    }
                     _guardado.RegistrarPersistencia(intIdFactura);
 
                     foreach (DataRow fila in detalle.Rows)
@@ -124,9 +144,18 @@ namespace FacturacionWindows
                         objDetalle.IdUsuarioInserto = VariablesGlobales.IdUsuario;
                         objDetalle.IdUsuarioModifico = VariablesGlobales.IdUsuario;
                         objDetalle.IngresarFacturasVentaDetalle();
+                        if (objDetalle.IdTipoItem == Convert.ToInt32(Enumeradores.TiposItemFacturaVenta.Producto))
+                            ActualizarSaldoProducto(objDetalle);
                     }
 
-                    if (EsContado()) IngresarCIContado(intIdFactura);
+                    if (EsContado()) GuardarCIContado(intIdFactura, txtNumero.Text, intIdModificar.HasValue);
+                    // Las numeraciones no electrónicas avanzan su contador con cada venta nueva.
+                    if (!blnElectronica && !intIdModificar.HasValue)
+                    {
+                        Logica.ResolucionesFacturasVenta objContador = new Logica.ResolucionesFacturasVenta();
+                        objContador.Id = intIdNumeracion;
+                        objContador.ModificarResolucionesFacturaVentaNumeroActual();
+                    }
 
                     string strDocumento = txtNumero.Text;
                     if (blnElectronica)
@@ -151,7 +180,8 @@ namespace FacturacionWindows
                     }
 
                     _guardado.Confirmar(intIdFactura, strDocumento);
-                    ImprimirTrasGuardar(intTipoResolucion, false, blnElectronica && !_soloGuardarSinEnviar);
+                    ImprimirTrasGuardar(intTipoResolucion, intIdModificar.HasValue, blnElectronica && !_soloGuardarSinEnviar);
+                    VariablesGlobales.IdFacturasVentaModificar = null;
                     PrepararSiguienteVenta();
                 }
                 catch (Exception ex)
@@ -170,21 +200,29 @@ namespace FacturacionWindows
         }
 
         /// <summary>
-        /// Comprobante de ingreso inicial de la venta de contado con los medios de pago digitados.
+        /// El saldo del producto se recalcula con sus movimientos; la línea de venta ya es la salida.
         /// </summary>
-        private void IngresarCIContado(int intIdFactura)
+        private void ActualizarSaldoProducto(Logica.FacturasVentaDetalle objDetalle)
+        {
+            Logica.Productos objProducto = new Logica.Productos();
+            objProducto.Id = objDetalle.IdProducto;
+            objProducto.IdUsuarioModifico = VariablesGlobales.IdUsuario;
+            objProducto.ModificarProductoSaldoActual();
+        }
+
+        /// <summary>
+        /// Comprobante de ingreso inicial de la venta de contado con los medios de pago digitados; al
+        /// modificar la venta se actualizan los medios del comprobante que ya tiene.
+        /// </summary>
+        private void GuardarCIContado(int intIdFactura, string strNumero, bool blnModificacion)
         {
             Logica.CI objCI = new Logica.CI();
-            objCI.IdEmpresa = VariablesGlobales.IdEmpresa;
-            objCI.Numero = objCI.ConsultarCIProximoNum().ToString();
-            objCI.Fecha = txtFecha.Value;
             objCI.IdFactura = intIdFactura;
             objCI.InicialFactura = true;
             objCI.Anulado = false;
             objCI.IdTipoRecibidoDe = Convert.ToInt32(Enumeradores.TiposRecibidoDe.Cliente);
             objCI.IdRecibidoDe = Convert.ToInt32(ddlClientes.SelectedValue);
-            if (ddlEmpleadoElaboro.SelectedValue != null && ddlEmpleadoElaboro.SelectedValue.ToString() != "-1")
-                objCI.IdEmpleadoElaboro = Convert.ToInt32(ddlEmpleadoElaboro.SelectedValue);
+            objCI.IdEmpleadoElaboro = EmpleadoElaboro();
             objCI.Efectivo = ValorDe(txtEfectivo.Text);
             objCI.CuentaUno = ValorDe(txtCuentaUno.Text);
             objCI.CuentaDos = ValorDe(txtCuentaDos.Text);
@@ -204,7 +242,48 @@ namespace FacturacionWindows
             objCI.Total = ValorDe(txtTotalAPagar.Text);
             objCI.IdUsuarioInserto = VariablesGlobales.IdUsuario;
             objCI.IdUsuarioModifico = VariablesGlobales.IdUsuario;
+            if (blnModificacion)
+            {
+                // La venta de contado modificada se da por pagada con su nuevo total en el comprobante que ya tiene.
+                Logica.CIDetalle objPagos = new Logica.CIDetalle();
+                objPagos.IdFactura = intIdFactura;
+                objPagos.ConsultarCIDetalle();
+                if (objPagos.DT.Rows.Count == 0) return;
+                Logica.FacturasVenta objPago = new Logica.FacturasVenta();
+                objPago.IdCI = Convert.ToInt32(objPagos.DT.Rows[0]["IdCI"]);
+                objPago.Total = objCI.Total;
+                objPago.Efectivo = objCI.Total;
+                objPago.IdUsuarioModifico = VariablesGlobales.IdUsuario;
+                objPago.ModificarFacturasVentaContadoCI();
+                Logica.CIDetalle objDetalleModificado = new Logica.CIDetalle();
+                objDetalleModificado.IdFactura = intIdFactura;
+                objDetalleModificado.Valor = objCI.Total;
+                objDetalleModificado.IdUsuarioModifico = VariablesGlobales.IdUsuario;
+                objDetalleModificado.ModificarCIDetalleFacturaVentaContado();
+                return;
+            }
+            objCI.IdEmpresa = VariablesGlobales.IdEmpresa;
+            objCI.Numero = objCI.ConsultarCIProximoNum().ToString();
+            objCI.Fecha = txtFecha.Value;
             objCI.IngresarCI();
+            Logica.CIDetalle objCIDetalle = new Logica.CIDetalle();
+            objCIDetalle.IdCI = objCI.IdGenerado;
+            objCIDetalle.IdFactura = intIdFactura;
+            objCIDetalle.Concepto = "PAGO FACTURA DE VENTA NO. " + strNumero;
+            objCIDetalle.Valor = objCI.Total;
+            objCIDetalle.IdUsuarioInserto = VariablesGlobales.IdUsuario;
+            objCIDetalle.IdUsuarioModifico = VariablesGlobales.IdUsuario;
+            objCIDetalle.IngresarCIDetalle();
+        }
+
+        /// <summary>
+        /// El empleado elegido; sin elección, el empleado del usuario (el que la pantalla preselecciona).
+        /// </summary>
+        private int? EmpleadoElaboro()
+        {
+            if (ddlEmpleadoElaboro.SelectedValue != null && ddlEmpleadoElaboro.SelectedValue.ToString() != "-1")
+                return Convert.ToInt32(ddlEmpleadoElaboro.SelectedValue);
+            return VariablesGlobales.IdEmpleado;
         }
 
         private bool EsContado()
