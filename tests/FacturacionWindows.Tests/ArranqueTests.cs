@@ -76,6 +76,12 @@ namespace FacturacionWindows.Tests
     public class MenuFormBaseTests
     {
         [Theory]
+        [InlineData("ingresarFacturasDeVentaToolStripMenuItem", "IngresarFacturasVenta")]
+        [InlineData("ingresarNotasCreditoToolStripMenuItem", "IngresarNotasCredito")]
+        [InlineData("buscarFacturasDeVentaToolStripMenuItem", "BuscarFacturasVenta")]
+        [InlineData("buscarNotasCreditoToolStripMenuItem", "BuscarNotasCredito")]
+        [InlineData("cajaToolStripMenuItem", "ReportarCaja")]
+        [InlineData("reportarTotalesVentasToolStripMenuItem", "ReportarFacturasVenta")]
         [InlineData("ingresarComprobanteDeIngresoToolStripMenuItem", "IngresarCI")]
         [InlineData("ingresarComprobantesDeEgresoAbonosAComprasToolStripMenuItem", "IngresarCE")]
         [InlineData("ingresarNominaToolStripMenuItem", "IngresarNomina")]

@@ -10,8 +10,9 @@ namespace FacturacionWindows.Services
         PropioCompleto,
         Incompleto,
         AjenoOMixto,
-        NoConfirmado,
-        Valido
+        // ReglasCopiaPrevia nombra los mismos estados así.
+        NoConfirmado = AjenoOMixto,
+        Valido = PropioCompleto
     }
 
     /// <summary>
@@ -31,9 +32,10 @@ namespace FacturacionWindows.Services
     public enum EstadoActividadBackup
     {
         Desconocida,
-        Libre,
         SinActividad,
-        Ocupada,
-        EnCurso
+        EnCurso,
+        // ReglasCopiaPrevia nombra los mismos estados así.
+        Libre = SinActividad,
+        Ocupada = EnCurso
     }
 }
