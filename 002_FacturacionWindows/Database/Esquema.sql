@@ -1100,6 +1100,8 @@ GO
 CREATE TABLE [dbo].[ListasPrecios] (
   Id int identity(1,1) not null primary key,
   Nombre nvarchar(250) null,
+  Automatica bit null default 0,
+  PorAutomatica decimal(18,2) null default 0,
   IdUsuarioInserto int null,
   FechaInserto datetime null default getdate(),
   IdUsuarioModifico int null,
@@ -1196,6 +1198,7 @@ CREATE TABLE [dbo].[Proveedores] (
   RazonSocial nvarchar(250) null,
   IdCiudad int null,
   Vereda nvarchar(250) null,
+  Activo bit null default 1,
   IdUsuarioInserto int null,
   FechaInserto datetime null default getdate(),
   IdUsuarioModifico int null,
@@ -2917,7 +2920,8 @@ CREATE PROCEDURE [dbo].[ConsultarCEDevoluciones]
 AS
 BEGIN
   SET NOCOUNT ON;
-  select CE.Id, CE.Numero, FV.Numero as NumeroFacturaVenta, CL.NombreComercial as NombreComercialCliente, CE.Total as Valor
+  select CE.Id, CE.Numero, FV.Numero as NumeroFacturaVenta, CL.NombreComercial as NombreComercialCliente,
+    (select top 1 CED.Concepto from CEDetalle CED where CED.IdCE = CE.Id order by CED.Id) as Concepto, CE.Total as Valor
   from CE
   inner join NotasCredito NC on NC.Id = CE.IdNc
   inner join FacturasVenta FV on FV.Id = NC.IdFactura
@@ -4968,6 +4972,7 @@ BEGIN
     T.*
   from Herramientas T
   where 1=1
+    and (@ReferenciaExacta is null or T.Referencia = @ReferenciaExacta)
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdFamiliaHer is null or T.IdFamiliaHer = @IdFamiliaHer)
@@ -6126,11 +6131,37 @@ AS
 BEGIN
   SET NOCOUNT ON;
   select
+    X.*,
+    X.PrecioCompra * (1 + isnull(X.Iva, 0) / 100) as PrecioCompraConIva,
+    X.PrecioLista - X.PrecioVenta as VariacionPrecioVenta,
+    (X.PrecioLista - X.PrecioVenta) / nullif(X.PrecioVenta, 0) as PorVariacionPrecioVenta,
+    X.PrecioLista / (1 + isnull(X.Iva, 0) / 100) - X.PrecioCompra as UtilidadPrecioLista,
+    (X.PrecioLista - X.PrecioVenta) / (1 + isnull(X.Iva, 0) / 100) as VariacionUtilidad,
+    ((X.PrecioLista - X.PrecioVenta) / (1 + isnull(X.Iva, 0) / 100)) / nullif(X.PrecioVenta / (1 + isnull(X.Iva, 0) / 100) - X.PrecioCompra, 0) as PorVariacionUtilidad,
+    X.PrecioVenta - X.PrecioLista as ValorDescuento
+  from (
+  select
     T.*,
     LP.Nombre as NombreListasPrecios,
-    case when T.IdTipoItem=1 then 'PRODUCTO' else 'SERVICIO' end as TipoItem
+    case when T.IdTipoItem=1 then 'PRODUCTO' else 'SERVICIO' end as TipoItem,
+    case when T.IdTipoItem=1 then P.Nombre else S.Nombre end as ProductoServicio,
+    case when T.IdTipoItem=1 then P.Codigo else S.Codigo end as CodigoProductoServicio,
+    MAR.Valor as MarcaProducto,
+    FAM.Valor as FamiliaProducto,
+    case when T.IdTipoItem=1 then P.Iva else S.Iva end as Iva,
+    case when T.IdTipoItem=1 then P.ImpuestoConsumo else S.ImpuestoConsumo end as ImpuestoConsumo,
+    case when T.IdTipoItem=1 then P.PrecioCompra else S.PrecioCosto end as PrecioCompra,
+    case when T.IdTipoItem=1 then P.Utilidad else S.Utilidad end as Utilidad,
+    case when T.IdTipoItem=1 then P.PrecioVenta else S.PrecioVenta end as PrecioVenta,
+    isnull(LP.Automatica, 0) as Automatica,
+    case when LP.Automatica=1 then 'SI' else 'NO' end as AutomaticaSiNo,
+    isnull(LP.PorAutomatica, 0) as PorAutomatica
   from ProductosXListasPrecios T
   left join ListasPrecios LP on LP.Id = T.IdListasPrecios
+  left join Productos P on P.Id = T.IdProducto and T.IdTipoItem = 1
+  left join Servicios S on S.Id = T.IdServicio and T.IdTipoItem <> 1
+  left join ValoresXTabla MAR on MAR.Id = P.IdMarca
+  left join ValoresXTabla FAM on FAM.Id = P.IdFamiliaProducto
   where 1=1
     and (@Id is null or T.Id = @Id)
     and (@IdListasPrecios is null or T.IdListasPrecios = @IdListasPrecios)
@@ -6140,7 +6171,17 @@ BEGIN
     and (@PrecioLista is null or T.PrecioLista = @PrecioLista)
     and (@IdUsuarioInserto is null or T.IdUsuarioInserto = @IdUsuarioInserto)
     and (@IdUsuarioModifico is null or T.IdUsuarioModifico = @IdUsuarioModifico)
-  order by T.Id
+    and (@CodigoProducto is null or P.Codigo like '%' + @CodigoProducto + '%')
+    and (@NombreProducto is null or P.Nombre like '%' + @NombreProducto + '%')
+    and (@CodigoServicio is null or S.Codigo like '%' + @CodigoServicio + '%')
+    and (@NombreServicio is null or S.Nombre like '%' + @NombreServicio + '%')
+    and (@CodigoProductoServicio is null or isnull(P.Codigo, S.Codigo) like '%' + @CodigoProductoServicio + '%')
+    and (@NombreProductoServicio is null or isnull(P.Nombre, S.Nombre) like '%' + @NombreProductoServicio + '%')
+    and (@ReferenciaProducto is null or P.Referencia like '%' + @ReferenciaProducto + '%')
+    and (@IdFamiliaProducto is null or P.IdFamiliaProducto = @IdFamiliaProducto)
+    and (@IdMarcaProducto is null or P.IdMarca = @IdMarcaProducto)
+  ) X
+  order by X.Id
 END
 GO
 
@@ -6298,6 +6339,9 @@ BEGIN
     and (@IdUsuarioInserto is null or C.IdUsuarioInserto = @IdUsuarioInserto)
     and (@IdUsuarioModifico is null or C.IdUsuarioModifico = @IdUsuarioModifico)
     and (@NumeroDocumentoIdentidadExacto is null or C.NumeroDocumentoIdentidad = @NumeroDocumentoIdentidadExacto)
+    and (@NumeroDocumentoIdentidadCompletoExacto is null or isnull(ltrim(rtrim(case when C.IdTipoDocumentoIdentidad=[dbo].[fn_Enumeradores]('TiposDocumentoIdentidad','NIT') then C.NumeroDocumentoIdentidad+'-'+C.DigitoVerificacionDocumentoIdentidad when C.IdTipoDocumentoIdentidad=[dbo].[fn_Enumeradores]('TiposDocumentoIdentidad','CC') then C.NumeroDocumentoIdentidad end)), C.NumeroDocumentoIdentidad) = @NumeroDocumentoIdentidadCompletoExacto)
+    and (@NumeroDocumentoIdentidadCompleto is null or isnull(ltrim(rtrim(case when C.IdTipoDocumentoIdentidad=[dbo].[fn_Enumeradores]('TiposDocumentoIdentidad','NIT') then C.NumeroDocumentoIdentidad+'-'+C.DigitoVerificacionDocumentoIdentidad when C.IdTipoDocumentoIdentidad=[dbo].[fn_Enumeradores]('TiposDocumentoIdentidad','CC') then C.NumeroDocumentoIdentidad end)), C.NumeroDocumentoIdentidad) like '%' + @NumeroDocumentoIdentidadCompleto + '%')
+    and (@NombresApellidosNombreComercialRazonSocial is null or isnull(C.RazonSocial, '') + case when C.NombreComercial is null then '' else ' - ' + C.NombreComercial end + isnull(C.Nombres, '') + case when C.Apellidos is null then '' else ' ' + C.Apellidos end like '%' + @NombresApellidosNombreComercialRazonSocial + '%')
   order by C.Id
 END
 GO
@@ -6888,6 +6932,8 @@ BEGIN
     T.*
   from CI T
   where 1=1
+    and (@TotalInicial is null or T.Total >= @TotalInicial)
+    and (@TotalFinal is null or T.Total <= @TotalFinal)
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@Numero is null or T.Numero like '%' + @Numero + '%')
@@ -7969,6 +8015,8 @@ BEGIN
     T.*
   from NotasDebito T
   where 1=1
+    and (@TotalInicial is null or T.Total >= @TotalInicial)
+    and (@TotalFinal is null or T.Total <= @TotalFinal)
     and (@Id is null or T.Id = @Id)
     and (@Numero is null or T.Numero like '%' + @Numero + '%')
     and (@IdFactura is null or T.IdFactura = @IdFactura)
@@ -8208,14 +8256,21 @@ BEGIN
     ERev.Nombres + ' ' + ERev.ApellidoPrimero + isnull(' ' + ERev.ApellidoSegundo, '') as EmpleadoRevisoCompleto,
     FV.Numero as NumeroFactura,
     case when FV.IdResolucion=7 then 'APA: '+FV.Numero when FV.IdResolucion=8 then 'OTR: '+FV.Numero when FV.IdResolucion=2 then 'FVI: '+FV.Numero when FV.IdResolucion=101 then 'COT: '+FV.Numero when FV.IdResolucion=1101 then 'MAN: '+FV.Numero else 'FV: '+FV.Numero end as NumeroFacturaListado,
-    FV.TotalNeto as TotalFactura
+    FV.TotalNeto as TotalFactura,
+    CL.NombreComercial as NombreComercialCliente,
+    isnull(CL.RazonSocial, '') + case when CL.NombreComercial is null then '' else ' - ' + CL.NombreComercial end + isnull(CL.Nombres, '') + case when CL.Apellidos is null then '' else ' ' + CL.Apellidos end as NombresApellidosNombreComercialRazonSocial,
+    ltrim(rtrim(case when CL.IdTipoDocumentoIdentidad=[dbo].[fn_Enumeradores]('TiposDocumentoIdentidad','NIT') then CL.NumeroDocumentoIdentidad+'-'+CL.DigitoVerificacionDocumentoIdentidad when CL.IdTipoDocumentoIdentidad=[dbo].[fn_Enumeradores]('TiposDocumentoIdentidad','CC') then CL.NumeroDocumentoIdentidad end)) as NumeroDocumentoIdentidadCompleto
   from NotasCredito T
   left join Empleados EApr on EApr.Id = T.IdEmpleadoAprobo
   left join Empleados ECon on ECon.Id = T.IdEmpleadoContabilizo
   left join Empleados EEla on EEla.Id = T.IdEmpleadoElaboro
   left join Empleados ERev on ERev.Id = T.IdEmpleadoReviso
   left join FacturasVenta FV on FV.Id = T.IdFactura
+  left join Clientes CL on CL.Id = FV.IdCliente
   where 1=1
+    and (@TotalInicial is null or T.Total >= @TotalInicial)
+    and (@TotalFinal is null or T.Total <= @TotalFinal)
+    and (@IdCliente is null or FV.IdCliente = @IdCliente)
     and (@Id is null or T.Id = @Id)
     and (@Numero is null or T.Numero like '%' + @Numero + '%')
     and (@IdFactura is null or T.IdFactura = @IdFactura)
@@ -8873,9 +8928,16 @@ AS
 BEGIN
   SET NOCOUNT ON;
   select
-    T.*
+    T.*,
+    K.Cantidad,
+    isnull(K.IdProducto, FVD.IdProducto) as IdProducto
   from NotasCreditoDetalle T
+  left join Kardex K on K.Id = T.IdKardex
+  left join FacturasVentaDetalle FVD on FVD.Id = T.IdFacturasVentaDetalle
+  left join NotasCredito NC on NC.Id = T.IdNotaCredito
   where 1=1
+    and (@Anulado is null or NC.Anulado = @Anulado)
+    and (@IdFactura is null or NC.IdFactura = @IdFactura)
     and (@Id is null or T.Id = @Id)
     and (@IdNotaCredito is null or T.IdNotaCredito = @IdNotaCredito)
     and (@Concepto is null or T.Concepto like '%' + @Concepto + '%')
@@ -9111,9 +9173,33 @@ AS
 BEGIN
   SET NOCOUNT ON;
   select
-    T.*
+    T.*,
+    PUC.Nombre as NombreCuenta,
+    PUC.Cuenta,
+    PUC.Razon as RazonCuenta,
+    F.Numero as NumeroFactura,
+    case when F.IdResolucion=7 then 'APA: '+F.Numero when F.IdResolucion=8 then 'OTR: '+F.Numero when F.IdResolucion=2 then 'FVI: '+F.Numero when F.IdResolucion=101 then 'COT: '+F.Numero when F.IdResolucion=1101 then 'MAN: '+F.Numero else 'FV: '+F.Numero end as NumeroFacturaListado,
+    CI.Numero,
+    CI.Fecha,
+    CI.InicialFactura,
+    CI.Efectivo,
+    CI.TDebito,
+    CI.TCredito,
+    CI.ValorCheque,
+    CI.NumCheque,
+    CI.IdCuentaBancoCheque,
+    CI.SucursalCheque,
+    CI.FechaCheque,
+    CI.Anulado,
+    case when CI.Anulado=1 then 'SI' else 'NO' end as AnuladoSiNo,
+    CI.IdVale,
+    (select count(*) from CIDetalle D inner join FacturasVenta FV on FV.Id = D.IdFactura where D.IdCI = T.IdCI and FV.IdFormaPago = 1) as DetallesConFacturaContado
   from CIDetalle T
+  left join CI on CI.Id = T.IdCI
+  left join Puc PUC on PUC.Id = T.IdCuenta
+  left join FacturasVenta F on F.Id = T.IdFactura
   where 1=1
+    and (@InicialFactura is null or CI.InicialFactura = @InicialFactura)
     and (@Id is null or T.Id = @Id)
     and (@IdCI is null or T.IdCI = @IdCI)
     and (@IdCuenta is null or T.IdCuenta = @IdCuenta)
@@ -9360,6 +9446,10 @@ BEGIN
   left join NotasCredito NCR on NCR.Id = T.IdNc
   left join ValoresXTabla VTI on VTI.Id = CL.IdTipoDocumentoIdentidad
   where 1=1
+    and (@FechaInicialVencimiento is null or T.FechaVencimiento >= @FechaInicialVencimiento)
+    and (@FechaFinalVencimiento is null or T.FechaVencimiento < dateadd(day, 1, @FechaFinalVencimiento))
+    and (@ValorInicial is null or T.Valor >= @ValorInicial)
+    and (@ValorFinal is null or T.Valor <= @ValorFinal)
     and (@Id is null or T.Id = @Id)
     and (@Numero is null or T.Numero like '%' + @Numero + '%')
     and (@IdCliente is null or T.IdCliente = @IdCliente)
@@ -9475,6 +9565,7 @@ BEGIN
     T.Cuenta + ' - ' + T.Nombre as NombreCuenta
   from Puc T
   where 1=1
+    and (@CuentaExacta is null or T.Cuenta = @CuentaExacta)
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@Cuenta is null or T.Cuenta like '%' + @Cuenta + '%')
@@ -9691,11 +9782,22 @@ BEGIN
     T.*,
     PV.NombreComercial as NombreComercialProveedor,
     case when T.IdResolucion=7 then 'APA: '+T.Numero when T.IdResolucion=8 then 'OTR: '+T.Numero when T.IdResolucion=2 then 'FVI: '+T.Numero when T.IdResolucion=101 then 'COT: '+T.Numero when T.IdResolucion=1101 then 'MAN: '+T.Numero else 'FV: '+T.Numero end as NumeroListado,
-    PR.Nombre as Proyecto
+    PR.Nombre as Proyecto,
+    case when T.IdFormaPago=1 then 'CONTADO' when T.IdFormaPago=2 then 'CRÉDITO' else '' end as FormaPago,
+    R.Resolucion,
+    isnull((select sum(CED.Valor) from CEDetalle CED inner join CE on CE.Id = CED.IdCE where CED.IdFactura = T.Id and CE.Anulado = 0), 0) as AbonadoFactura,
+    isnull(T.TotalNeto, 0) - isnull((select sum(CED.Valor) from CEDetalle CED inner join CE on CE.Id = CED.IdCE where CED.IdFactura = T.Id and CE.Anulado = 0), 0) as SaldoFactura
   from FacturasCompra T
   left join Proveedores PV on PV.Id = T.IdProveedor
   left join Proyectos PR on PR.Id = T.IdProyecto
+  left join ResolucionesFacturaVenta R on R.Id = T.IdResolucion
   where 1=1
+    and (@FechaInicialVencimiento is null or T.FechaVencimiento >= @FechaInicialVencimiento)
+    and (@FechaFinalVencimiento is null or T.FechaVencimiento < dateadd(day, 1, @FechaFinalVencimiento))
+    and (@TotalInicial is null or T.TotalNeto >= @TotalInicial)
+    and (@TotalFinal is null or T.TotalNeto <= @TotalFinal)
+    and (@IdProducto is null or exists (select 1 from FacturasCompraDetalle FCD where FCD.IdFacturaCompra = T.Id and FCD.IdProducto = @IdProducto))
+    and (@SaldoMayorA is null or isnull(T.TotalNeto, 0) - isnull((select sum(CED.Valor) from CEDetalle CED inner join CE on CE.Id = CED.IdCE where CED.IdFactura = T.Id and CE.Anulado = 0), 0) > @SaldoMayorA)
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdProyecto is null or T.IdProyecto = @IdProyecto)
@@ -9912,7 +10014,7 @@ BEGIN
     PUC.Razon as RazonCuentaBancoCheque,
     (select top 1 D.IdConceptoContable from CEDetalle D where D.IdCE = T.Id order by D.Id) as IdConceptoContable,
     (select top 1 CC.Nombre from CEDetalle D inner join ConceptosContables CC on CC.Id = D.IdConceptoContable where D.IdCE = T.Id order by D.Id) as ConceptoContable,
-    EEL.Nombres as EmpleadoElaboro,
+    EEL.Nombres + ' ' + EEL.ApellidoPrimero + isnull(' ' + EEL.ApellidoSegundo, '') as EmpleadoElaboro,
     EEL.Nombres + ' ' + EEL.ApellidoPrimero + isnull(' ' + EEL.ApellidoSegundo, '') as EmpleadoElaboroCompleto,
     ERE.Nombres + ' ' + ERE.ApellidoPrimero + isnull(' ' + ERE.ApellidoSegundo, '') as EmpleadoRevisoCompleto,
     EAP.Nombres + ' ' + EAP.ApellidoPrimero + isnull(' ' + EAP.ApellidoSegundo, '') as EmpleadoAproboCompleto,
@@ -10369,8 +10471,25 @@ BEGIN
   SET NOCOUNT ON;
   if @Top is null set @Top = 2147483647
   select top (@Top)
-    T.*
+    T.*,
+    FAM.Valor as FamiliaProducto,
+    MAR.Valor as Marca,
+    case when T.DocumentoRequerido=1 then 'SI' else 'NO' end as DocumentoRequeridoSiNo,
+    case when T.ExcluidoIva=1 then 'SI' else 'NO' end as ExcluidoIvaSiNo,
+    case when T.ExcluidoIva=1 then 'SI' else '-' end as ExcluidoIvaSiNoOGuion,
+    case when isnull(T.Iva, 0)=0 then '-' else convert(varchar(20), T.Iva) end as IvaOGuion,
+    case when isnull(T.ImpuestoConsumo, 0)=0 then '-' else convert(varchar(20), T.ImpuestoConsumo) end as ImpuestoConsumoOGuion,
+    case when isnull(T.ImpuestoConsumo, 0)<>0 then 'INC' else 'IVA' end as TipoImpuesto,
+    case when isnull(T.ImpuestoConsumo, 0)<>0 then T.ImpuestoConsumo else T.Iva end as Impuesto,
+    TIS.Valor as TipoImpuestoSaludable,
+    case when T.ImpuestoSaludable is null then null else convert(varchar(20), T.ImpuestoSaludable) + '%' end as ImpuestoSaludableConSigno,
+    T.PrecioCompra * (1 + isnull(T.Iva, 0) / 100) as PrecioCompraConImpuesto,
+    T.PrecioVenta / (1 + isnull(T.Iva, 0) / 100) as PrecioVentaSinImpuesto,
+    (select top 1 IL.SaldoNuevoPedido from ImprimirListados IL where IL.IdItem = T.Id order by IL.Id desc) as SaldoNuevoProducto
   from Productos T
+  left join ValoresXTabla FAM on FAM.Id = T.IdFamiliaProducto
+  left join ValoresXTabla MAR on MAR.Id = T.IdMarca
+  left join ValoresXTabla TIS on TIS.Id = T.IdTipoImpuestoSaludable
   where 1=1
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
@@ -10670,6 +10789,7 @@ BEGIN
     isnull(T.Nombres, '') + ' ' + isnull(T.Apellidos, '') as NombreCompleto
   from ContactosCliente T
   where 1=1
+    and (@NombreCompleto is null or isnull(T.Nombres, '') + ' ' + isnull(T.Apellidos, '') like '%' + @NombreCompleto + '%')
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdCliente is null or T.IdCliente = @IdCliente)
@@ -10897,11 +11017,14 @@ BEGIN
     T.*,
     CIU.Mpio as Ciudad,
     isnull(T.RazonSocial, '') + case when T.NombreComercial is null then '' else ' - ' + T.NombreComercial end as NombreCompleto,
-    VTD.Valor as TipoIdentidad
+    VTD.Valor as TipoIdentidad,
+    case when isnull(T.Activo, 1)=1 then 'SI' else 'NO' end as ActivoSiNo,
+    CIU.Depto + '-' + CIU.Mpio + isnull('-' + T.Vereda, '') as CiudadVereda
   from Proveedores T
   left join Ciudades CIU on CIU.Id = T.IdCiudad
   left join ValoresXTabla VTD on VTD.Id = T.IdTipoIdentidad
   where 1=1
+    and (@Activo is null or isnull(T.Activo, 1) = @Activo)
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdTipoIdentidad is null or T.IdTipoIdentidad = @IdTipoIdentidad)
@@ -11125,6 +11248,7 @@ BEGIN
     T.*
   from ContactosProveedor T
   where 1=1
+    and (@NombreCompleto is null or isnull(T.Nombres, '') + ' ' + isnull(T.Apellidos, '') like '%' + @NombreCompleto + '%')
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdProveedor is null or T.IdProveedor = @IdProveedor)
@@ -12245,6 +12369,7 @@ BEGIN
     T.Nombres + ' ' + T.ApellidoPrimero + isnull(' ' + T.ApellidoSegundo, '') as NombreCompleto
   from Empleados T
   where 1=1
+    and (@NombreCompleto is null or T.Nombres + ' ' + T.ApellidoPrimero + isnull(' ' + T.ApellidoSegundo, '') like '%' + @NombreCompleto + '%')
     and (@Id is null or T.Id = @Id)
     and (@IdEmpresa is null or T.IdEmpresa = @IdEmpresa)
     and (@IdTipoIdentidad is null or T.IdTipoIdentidad = @IdTipoIdentidad)

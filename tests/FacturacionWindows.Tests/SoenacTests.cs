@@ -86,7 +86,7 @@ namespace FacturacionWindows.Tests
             detalle.Columns.Add("Concepto");
             detalle.Rows.Add(DBNull.Value, 1190m, "Devolución");
             string nota = Utilidadess.ArmarJsonNotaCredito(
-                Fila("JsonSoenac", json, "number", factura.number, "uuid", factura.uuid, "issue_date", factura.issue_date.Value),
+                Fila("JsonSoenac", json, "Numero", factura.number, "uuid", factura.uuid, "issue_date", factura.issue_date.Value),
                 Fila("Fecha", Fecha, "Numero", numero.ToString(CultureInfo.InvariantCulture), "Observaciones", ""),
                 detalle, new DataTable(), 2, "NC", Fila("IdSoftwarePOSE", ""), false, null);
 

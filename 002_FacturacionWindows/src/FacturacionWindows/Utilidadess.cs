@@ -638,7 +638,7 @@ namespace FacturacionWindows
                 ["discrepancy_response"] = JObject.FromObject(new discrepancy_response_Model { correction_concept_id = intConceptoCorreccion }),
                 ["billing_reference"] = JObject.FromObject(new billing_reference_Model
                 {
-                    number = filaFactura["number"].ToString(),
+                    number = filaFactura["Numero"].ToString(),
                     uuid = filaFactura["uuid"].ToString(),
                     issue_date = Convert.ToDateTime(filaFactura["issue_date"]).ToString("yyyy-MM-dd")
                 }),
