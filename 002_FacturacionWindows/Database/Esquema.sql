@@ -1077,7 +1077,7 @@ CREATE TABLE [dbo].[CE] (
   CodensaCredito decimal(18,2) null,
   CuentaCinco decimal(18,2) null,
   BonosSodexho decimal(18,2) null,
-  BonosBigpass decimal(18,2) null,
+  BonosBigPass decimal(18,2) null,
   BonosRegalo decimal(18,2) null,
   IdUsuarioInserto int null,
   FechaInserto datetime null default getdate(),
@@ -13686,6 +13686,14 @@ GO
 
 INSERT INTO TablaRetenciones (IdTipo, Concepto, Base, Porcentaje, IdUsuarioInserto) VALUES (1, 'COMPRAS', 523740, 2.5, 1)
 INSERT INTO TablaRetenciones (IdTipo, Concepto, Base, Porcentaje, IdUsuarioInserto) VALUES (2, 'SERVICIOS', 523740, 4, 1)
+GO
+
+-- Conceptos de egreso que el programa usa por su Id (Enumeradores.ConceptosContables).
+SET IDENTITY_INSERT [dbo].[ConceptosContables] ON
+INSERT INTO ConceptosContables (Id, Nombre, Activo, IdUsuarioInserto) VALUES (3, 'PAGO A PROVEEDORES', 1, 1)
+INSERT INTO ConceptosContables (Id, Nombre, Activo, IdUsuarioInserto) VALUES (4, 'VALORES ANTERIORES CLASIFICACIÓN CE', 1, 1)
+INSERT INTO ConceptosContables (Id, Nombre, Activo, IdUsuarioInserto) VALUES (5, 'DEVOLUCIONES NOTAS CRÉDITO', 1, 1)
+SET IDENTITY_INSERT [dbo].[ConceptosContables] OFF
 GO
 
 SET IDENTITY_INSERT [dbo].[ResolucionesFacturaVenta] ON

@@ -15,7 +15,7 @@ namespace FacturacionWindows.Tests
             ? new System.Data.SqlClient.SqlConnectionStringBuilder(cadena).DataSource : "127.0.0.1";
     }
 
-    // Cierra cada diálogo modal que se abra mientras corre un paso y anota su tipo.
+    // Cierra cada diálogo modal que se abra mientras corre un paso y anota su tipo y su texto.
     static class DialogosArranque
     {
         internal static List<string> Cerrando(Action paso)
@@ -28,7 +28,7 @@ namespace FacturacionWindows.Tests
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        if (vistos.Add(f)) dialogos.Add(f.GetType().Name);
+                        if (vistos.Add(f)) dialogos.Add(f.GetType().Name + ": " + string.Join(" ", new[] { f.Text, f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) as string }.Concat(Textos(f))));
                         f.Close();
                     }
                 };
@@ -37,6 +37,9 @@ namespace FacturacionWindows.Tests
             }
             return dialogos;
         }
+
+        static IEnumerable<string> Textos(Control c) =>
+            c.Controls.Cast<Control>().SelectMany(h => (h is Label || h is TextBox ? new[] { h.Text } : new string[0]).Concat(Textos(h)));
     }
 
     // Arranque de Program.Main: la verificación del servidor antes de las migraciones y el login.
@@ -58,7 +61,7 @@ namespace FacturacionWindows.Tests
         {
             var dialogos = new List<string>();
             Assert.False(Arrancar(new List<NegocioConexion>(), dialogos));
-            Assert.Equal(new[] { "FrmConfigurarServidor" }, dialogos);
+            Assert.Collection(dialogos, d => Assert.StartsWith("FrmConfigurarServidor:", d));
         }
 
         [Fact]
@@ -75,6 +78,25 @@ namespace FacturacionWindows.Tests
     // Cada opción del menú de FormBase abre su pantalla y la carga sin mensajes de error.
     public class MenuFormBaseTests
     {
+        // Como Program.Main: las migraciones y luego el login como admin (fija las variables de la sesión); cierra lo que abre.
+        static void Entrar()
+        {
+            Migrations.DatabaseMigrator.EjecutarProcesoCompleto(() => (false, null, "el servidor de pruebas no hace BACKUP"), null, null, error => true);
+            // La empresa de pruebas ya tiene su software FE (sin él, Parámetros lo consulta en la DIAN y avisa).
+            var parametros = new Services.ParametrosSistemaService();
+            Models.IdentificadoresSoftware software = parametros.ConsultarIdentificadoresSoftware();
+            if (string.IsNullOrWhiteSpace(software.IdSoftwareFE)) { software.IdSoftwareFE = Guid.NewGuid().ToString(); parametros.GuardarIdentificadoresSoftware(software); }
+            var login = new Login();
+            foreach (var campo in new[] { "txtUsuario", "txtContrasena" })
+                ((TextBox)typeof(Login).GetField(campo, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(login)).Text = "admin";
+            DialogosArranque.Cerrando(() =>
+            {
+                typeof(Login).GetMethod("btnEntrar_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(login, new object[] { login, EventArgs.Empty });
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Close();
+                login.Close();
+            });
+        }
+
         [Theory]
         [InlineData("ingresarFacturasDeVentaToolStripMenuItem", "IngresarFacturasVenta")]
         [InlineData("ingresarNotasCreditoToolStripMenuItem", "IngresarNotasCredito")]
@@ -98,6 +120,7 @@ namespace FacturacionWindows.Tests
         {
             Datos.Conexion.InicializarConexion(ServidorArranque.Nombre, true, null);
             Type globales = typeof(FormBase).Assembly.GetType("FacturacionWindows.VariablesGlobales");
+            if (globales.GetField("FormaPago").GetValue(null) == null) Entrar();
             foreach (var valor in new (string, object)[] { ("IdEmpresa", 1), ("IdUsuario", 1), ("IdPerfil", (int)Enumeradores.Perfiles.ADMINISTRADOR), ("TokenSoenac", "soenac-pruebas") })
                 if (globales.GetField(valor.Item1).GetValue(null) == null || valor.Item1 == "IdPerfil")
                     globales.GetField(valor.Item1).SetValue(null, valor.Item2);
@@ -114,6 +137,24 @@ namespace FacturacionWindows.Tests
             Assert.Empty(dialogos);
             // Al cerrar, el login valida la contraseña vacía y avisa: ese aviso también se cierra.
             DialogosArranque.Cerrando(() => { abierta.Close(); menu.Close(); Application.DoEvents(); });
+        }
+
+        // La búsqueda con los filtros de inicio corre sin mensajes (conceptos del sistema, columnas de la grilla).
+        [Theory]
+        [InlineData("BuscarCE", "btnBuscarComprobantesEgreso_Click")]
+        [InlineData("BuscarFacturasVenta", "btnBuscar_Click")]
+        public void LaBusquedaCorreSinMensajes(string pantalla, string boton)
+        {
+            Datos.Conexion.InicializarConexion(ServidorArranque.Nombre, true, null);
+            if (typeof(FormBase).Assembly.GetType("FacturacionWindows.VariablesGlobales").GetField("FormaPago").GetValue(null) == null) Entrar();
+            var buscar = (Form)Activator.CreateInstance(typeof(FormBase).Assembly.GetType("FacturacionWindows." + pantalla));
+            List<string> dialogos = DialogosArranque.Cerrando(() =>
+            {
+                buscar.Show();
+                buscar.GetType().GetMethod(boton, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(buscar, new object[] { null, EventArgs.Empty });
+            });
+            DialogosArranque.Cerrando(() => buscar.Close());
+            Assert.Empty(dialogos);
         }
     }
 
@@ -153,7 +194,7 @@ namespace FacturacionWindows.Tests
                 Clic(ingresar, "btnGuardar_Click");
             });
             ingresar.Close();
-            Assert.Equal(new[] { "MessageBoxForm" }, dialogos);
+            Assert.Collection(dialogos, d => Assert.StartsWith("MessageBoxForm:", d));
 
             var buscar = new BuscarDocumentosSoporteElectronicos();
             Assert.Empty(DialogosArranque.Cerrando(() =>
