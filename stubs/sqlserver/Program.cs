@@ -162,7 +162,7 @@ public sealed partial class Sesion
 
     void Rpc(byte[] d)
     {
-        var l = new LectorTds(d); l.SaltarAllHeaders();
+        var l = new LectorTds(d) { EnRpc = true }; l.SaltarAllHeaders();
         enProc = true;
         while (!l.Fin)
         {

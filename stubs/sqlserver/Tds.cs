@@ -40,6 +40,7 @@ public sealed class LectorTds
 {
     readonly byte[] b; int p;
     public LectorTds(byte[] datos, int pos = 0) { b = datos; p = pos; }
+    public bool EnRpc;
     public int Pos { get => p; set => p = value; }
     public bool Fin => p >= b.Length;
     public byte U8() => b[p++];
@@ -151,6 +152,8 @@ public sealed class LectorTds
             case 0xF1: d = LeerPlp(); return d == null ? null : Encoding.Unicode.GetString(d);
             case 0x23: case 0x63: case 0x22:
                 {
+                    // As an RPC parameter a text value is only its 4-byte length and data: no text pointer.
+                    if (EnRpc) { uint largo = U32(); if (largo == uint.MaxValue) return null; d = Bytes((int)largo); return t.Tipo == 0x22 ? d : t.Tipo == 0x63 ? Encoding.Unicode.GetString(d) : Encoding.Latin1.GetString(d); }
                     int tp = U8(); if (tp == 0) return null; Bytes(tp); Bytes(8);
                     int n = (int)U32(); d = Bytes(n);
                     return t.Tipo == 0x22 ? d : t.Tipo == 0x63 ? Encoding.Unicode.GetString(d) : Encoding.Latin1.GetString(d);
