@@ -125,7 +125,7 @@ namespace FacturacionWindows.Tests
             var cadena = new SqlConnectionStringBuilder(Environment.GetEnvironmentVariable("FACT_TEST_CONN")
                 ?? Config.ConfiguracionConexion.ConstruirConnectionString("127.0.0.1"));
             Datos.Conexion.InicializarConexion(cadena.DataSource, true, cadena.InitialCatalog);
-            return DatabaseMigrator.EjecutarProcesoCompleto(() => (false, null, "el servidor de pruebas no hace BACKUP"),
+            return DatabaseMigrator.EjecutarProcesoCompleto(() => (false, null, "la prueba sigue sin copia previa"),
                 null, null, error => true);
         });
 
