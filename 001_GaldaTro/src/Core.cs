@@ -20,7 +20,11 @@ using Microsoft.Win32;
 using System.Web.Script.Serialization;
 namespace GaldaTro{
 static class Core{
-internal const string Tunnel="GaldaTro",Guard="GaldaTroGuard",Gateway="10.203.0.1",AdminAddress="10.203.0.2",Network="10.203.0.0/16",Endpoint="203.0.113.10:51828",PackageHash="7BFED60AD61B785C914B38B61555A975488E1D3EC472DBFB2FCDF498FCA75242";
+internal static readonly bool Unix=Environment.OSVersion.Platform==PlatformID.Unix;
+// Gateway and Endpoint can be pointed elsewhere in the exe.config appSettings; the defaults are the network's own.
+internal static readonly string Gateway=Setting("Gateway","10.203.0.1"),Endpoint=Setting("Endpoint","203.0.113.10:51828");
+static string Setting(string key,string fallback){return System.Configuration.ConfigurationManager.AppSettings[key]??fallback;}
+internal const string Tunnel="GaldaTro",Guard="GaldaTroGuard",AdminAddress="10.203.0.2",Network="10.203.0.0/16",PackageHash="7BFED60AD61B785C914B38B61555A975488E1D3EC472DBFB2FCDF498FCA75242";
 internal static readonly string Root=Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),"GaldaTro");
 internal static readonly string Private=Path.Combine(Root,"Private");
 internal static readonly string Installed=Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles),"GaldaTro","GaldaTro.exe");
@@ -38,13 +42,13 @@ internal static string MachineGuid(){using(var k=Registry.LocalMachine.OpenSubKe
 /// path fails the operation.
 /// </summary>
 internal static void NoLinks(string path){var dir=new DirectoryInfo(Path.GetFullPath(path));while(dir!=null){if(dir.Exists&&(dir.Attributes&FileAttributes.ReparsePoint)!=0)throw new InvalidOperationException("PATH_REPARSE");dir=dir.Parent;}}
-internal static void PrivateDirectory(string path){NoLinks(path);Directory.CreateDirectory(path);var sec=new DirectorySecurity();sec.SetAccessRuleProtection(true,false);foreach(string s in new[]{"S-1-5-18","S-1-5-32-544"})sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(s),FileSystemRights.FullControl,InheritanceFlags.ContainerInherit|InheritanceFlags.ObjectInherit,PropagationFlags.None,AccessControlType.Allow));sec.SetOwner(new SecurityIdentifier("S-1-5-32-544"));Directory.SetAccessControl(path,sec);}
+internal static void PrivateDirectory(string path){NoLinks(path);Directory.CreateDirectory(path);if(Unix){WindowsHost.Restrict(path,Convert.ToUInt32("700",8));return;}var sec=new DirectorySecurity();sec.SetAccessRuleProtection(true,false);foreach(string s in new[]{"S-1-5-18","S-1-5-32-544"})sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(s),FileSystemRights.FullControl,InheritanceFlags.ContainerInherit|InheritanceFlags.ObjectInherit,PropagationFlags.None,AccessControlType.Allow));sec.SetOwner(new SecurityIdentifier("S-1-5-32-544"));Directory.SetAccessControl(path,sec);}
 /// <summary>
 /// SID S-1-5-18 is LocalSystem and S-1-5-32-544 is Administrators. Inheritance is cut, and only
 /// those two keep full control. A file owned by anyone other than them or the current user is
 /// refused rather than re-secured.
 /// </summary>
-static void SecurePrivateFile(string path){if(!File.Exists(path))return;if((File.GetAttributes(path)&FileAttributes.ReparsePoint)!=0)throw new InvalidOperationException("FILE_REPARSE");var cur=File.GetAccessControl(path);var owner=cur.GetOwner(typeof(SecurityIdentifier)).Value;if(owner!="S-1-5-18"&&owner!="S-1-5-32-544"&&owner!=WindowsIdentity.GetCurrent().User.Value)throw new InvalidOperationException("PRIVATE_OWNER");var sec=new FileSecurity();sec.SetAccessRuleProtection(true,false);sec.SetOwner(new SecurityIdentifier("S-1-5-32-544"));foreach(string s in new[]{"S-1-5-18","S-1-5-32-544"})sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(s),FileSystemRights.FullControl,AccessControlType.Allow));File.SetAccessControl(path,sec);}
+static void SecurePrivateFile(string path){if(!File.Exists(path))return;if((File.GetAttributes(path)&FileAttributes.ReparsePoint)!=0)throw new InvalidOperationException("FILE_REPARSE");if(Unix){WindowsHost.Restrict(path,Convert.ToUInt32("600",8));return;}var cur=File.GetAccessControl(path);var owner=cur.GetOwner(typeof(SecurityIdentifier)).Value;if(owner!="S-1-5-18"&&owner!="S-1-5-32-544"&&owner!=WindowsIdentity.GetCurrent().User.Value)throw new InvalidOperationException("PRIVATE_OWNER");var sec=new FileSecurity();sec.SetAccessRuleProtection(true,false);sec.SetOwner(new SecurityIdentifier("S-1-5-32-544"));foreach(string s in new[]{"S-1-5-18","S-1-5-32-544"})sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(s),FileSystemRights.FullControl,AccessControlType.Allow));File.SetAccessControl(path,sec);}
 /// <summary>
 /// The write goes to a uniquely named temp file in the same directory, then replaces the target.
 /// Readers see either the old or the new content. Files under Private get their ACL reset before,
@@ -83,19 +87,19 @@ internal static string Ps(string script){return Run(Path.Combine(Environment.Get
 /// failureflag 1 makes these actions also apply when the service stops with an error.
 /// </summary>
 internal static void Recovery(string service){Run("sc.exe","failure \""+service+"\" reset= 86400 actions= restart/5000/restart/15000/restart/60000",null,10000);Run("sc.exe","failureflag \""+service+"\" 1",null,10000);}
-internal static bool ServiceExists(string name){return ServiceController.GetServices().Any(x=>x.ServiceName==name);}
-internal static string ServiceStatus(string name){try{using(var sc=new ServiceController(name))return sc.Status.ToString();}catch{return "NotInstalled";}}
-internal static void StartService(string name){using(var sc=new ServiceController(name)){if(sc.Status==ServiceControllerStatus.Stopped)sc.Start();sc.WaitForStatus(ServiceControllerStatus.Running,TimeSpan.FromSeconds(25));}}
-internal static void StopService(string name){using(var sc=new ServiceController(name)){if(sc.Status!=ServiceControllerStatus.Stopped){sc.Stop();sc.WaitForStatus(ServiceControllerStatus.Stopped,TimeSpan.FromSeconds(25));}}}
+internal static bool ServiceExists(string name){if(Unix)return WindowsHost.ServiceStatus(name)!="NotInstalled";return ServiceController.GetServices().Any(x=>x.ServiceName==name);}
+internal static string ServiceStatus(string name){if(Unix)return WindowsHost.ServiceStatus(name);try{using(var sc=new ServiceController(name))return sc.Status.ToString();}catch{return "NotInstalled";}}
+internal static void StartService(string name){if(Unix){WindowsHost.Control(name,"start","Running");return;}using(var sc=new ServiceController(name)){if(sc.Status==ServiceControllerStatus.Stopped)sc.Start();sc.WaitForStatus(ServiceControllerStatus.Running,TimeSpan.FromSeconds(25));}}
+internal static void StopService(string name){if(Unix){WindowsHost.Control(name,"stop","Stopped");return;}using(var sc=new ServiceController(name)){if(sc.Status!=ServiceControllerStatus.Stopped){sc.Stop();sc.WaitForStatus(ServiceControllerStatus.Stopped,TimeSpan.FromSeconds(25));}}}
 internal static void Install(){
 RequireAdmin();
 if(!Environment.Is64BitOperatingSystem)throw new InvalidOperationException("WINDOWS_X64_REQUIRED");
 // Root is readable by Users (S-1-5-32-545), while Private below it is created without that rule
 // and without inheritance.
-NoLinks(Root);PrivateDirectory(Root);var ac=Directory.GetAccessControl(Root);ac.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier("S-1-5-32-545"),FileSystemRights.ReadAndExecute,InheritanceFlags.ContainerInherit|InheritanceFlags.ObjectInherit,PropagationFlags.None,AccessControlType.Allow));Directory.SetAccessControl(Root,ac);
+NoLinks(Root);PrivateDirectory(Root);if(Unix)WindowsHost.Restrict(Root,Convert.ToUInt32("755",8));else{var ac=Directory.GetAccessControl(Root);ac.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier("S-1-5-32-545"),FileSystemRights.ReadAndExecute,InheritanceFlags.ContainerInherit|InheritanceFlags.ObjectInherit,PropagationFlags.None,AccessControlType.Allow));Directory.SetAccessControl(Root,ac);}
 PrivateDirectory(Private);
 foreach(var secret in new[]{"state.json","device-key.dpapi","signing-key.dpapi","GaldaTro.conf.dpapi"})SecurePrivateFile(Path.Combine(Private,secret));
-string destDir=Path.GetDirectoryName(Installed);PrivateDirectory(destDir);var da=Directory.GetAccessControl(destDir);da.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier("S-1-5-32-545"),FileSystemRights.ReadAndExecute,InheritanceFlags.ContainerInherit|InheritanceFlags.ObjectInherit,PropagationFlags.None,AccessControlType.Allow));Directory.SetAccessControl(destDir,da);
+string destDir=Path.GetDirectoryName(Installed);PrivateDirectory(destDir);if(Unix)WindowsHost.Restrict(destDir,Convert.ToUInt32("755",8));else{var da=Directory.GetAccessControl(destDir);da.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier("S-1-5-32-545"),FileSystemRights.ReadAndExecute,InheritanceFlags.ContainerInherit|InheritanceFlags.ObjectInherit,PropagationFlags.None,AccessControlType.Allow));Directory.SetAccessControl(destDir,da);}
 string self=Assembly.GetExecutingAssembly().Location;
 if(!string.Equals(self,Installed,StringComparison.OrdinalIgnoreCase)){
 if(File.Exists(Installed)&&new Version(FileVersionInfo.GetVersionInfo(Installed).FileVersion)>new Version("0.2.0.0"))throw new InvalidOperationException("NEWER_VERSION_INSTALLED");
@@ -139,7 +143,7 @@ static string PrivateKey(){byte[] bytes=MachineProtection.Unprotect(File.ReadAll
 /// the whole network through the hub, while ordinary devices reach only the hub and admin
 /// addresses.
 /// </summary>
-internal static string BuildConfig(State s){var sb=new StringBuilder("[Interface]\nPrivateKey = "+PrivateKey()+"\nAddress = "+s.Address+(s.Role=="hub"?"/16":"/32")+"\nMTU = 1380\n");if(s.Role=="hub"){sb.Append("ListenPort = 51828\n");foreach(var p in s.Peers.Where(x=>!x.Revoked))sb.Append("\n[Peer]\nPublicKey = "+p.PublicKey+"\nAllowedIPs = "+p.Address+"/32\n");}else sb.Append("\n[Peer]\nPublicKey = "+s.HubKey+"\nEndpoint = 203.0.113.10:51828\nAllowedIPs = "+(s.Role=="admin"?Network:"10.203.0.1/32, 10.203.0.2/32")+"\nPersistentKeepalive = 25\n");return sb.ToString();}
+internal static string BuildConfig(State s){var sb=new StringBuilder("[Interface]\nPrivateKey = "+PrivateKey()+"\nAddress = "+s.Address+(s.Role=="hub"?"/16":"/32")+"\nMTU = 1380\n");if(s.Role=="hub"){sb.Append("ListenPort = 51828\n");foreach(var p in s.Peers.Where(x=>!x.Revoked))sb.Append("\n[Peer]\nPublicKey = "+p.PublicKey+"\nAllowedIPs = "+p.Address+"/32\n");}else sb.Append("\n[Peer]\nPublicKey = "+s.HubKey+"\nEndpoint = "+Endpoint+"\nAllowedIPs = "+(s.Role=="admin"?Network:Gateway+"/32, "+AdminAddress+"/32")+"\nPersistentKeepalive = 25\n");return sb.ToString();}
 internal static void SaveConfig(State s){byte[] b=Encoding.UTF8.GetBytes(BuildConfig(s));try{Atomic(Config,MachineProtection.Protect(b,Tunnel));}finally{Array.Clear(b,0,b.Length);}}
 internal static void InstallServices(State s){if(!ServiceExists(Guard))Run("sc.exe","create GaldaTroGuard binPath= \"\\\""+Installed+"\\\" --service\" start= auto DisplayName= \"GaldaTro - Conexion automatica\"",null,10000);Recovery(Guard);if(!ServiceExists("WireGuardTunnel$GaldaTro"))Run(WireGuard,"/installtunnelservice "+"\""+Config+"\"",null,30000);ConfigureTunnelStartup(s.AutoConnect);Recovery("WireGuardTunnel$GaldaTro");StartService("WireGuardTunnel$GaldaTro");StartService(Guard);}
 internal static void ConfigureTunnelStartup(bool enabled){Run("sc.exe","config \"WireGuardTunnel$GaldaTro\" start= "+(enabled?"delayed-auto":"demand"),null,10000);}
@@ -246,5 +250,6 @@ return new{Version="0.2.0",ObservedUtc=DateTime.UtcNow.ToString("o"),Source=sour
 /// Callers wait up to 15 seconds and then get ENROLLMENT_BUSY.
 /// </summary>
 internal sealed class MutationLock:IDisposable{Mutex mutex;internal MutationLock(){mutex=new Mutex(false,"Global\\GaldaTroEnrollment");if(!mutex.WaitOne(TimeSpan.FromSeconds(15))){mutex.Dispose();throw new InvalidOperationException("ENROLLMENT_BUSY");}}public void Dispose(){mutex.ReleaseMutex();mutex.Dispose();}}
-internal static string TrustAnchor="<RSAKeyValue><Modulus>xI/us7plV0h4kVQ9phyQE+M7ue8Eukr1kTkEXxupE3uYUfVp1LyAu97xYRMhS1mxMpjh/JxMfBL7dNsdFt90aS0KmN3vFFhpfmHn+2pK2xwLP9IkyrnbUe4UB7xW1szZSTvC5P+YgU24ELhUNm7WQhTHWu73KvdkFnODzi7v5zGL6vrcnfBsT34++cBRjjXPWfDb1THpE05oM0z75zOYaqT5poChioG3+VvFl0FDvy576G0KqCWVKplz1xg92psJq2bhwa1DaByTD6wQwsW/vIJvEzbMv5tSVaaQfCWDZlr6+30gFzHX5CH0ViS58n3X7nGwYJhOK4PeQTG+sTZTacOKODdwAJ/RsWZFdQWoh5go7maUGo6Zb1cM4x0OMRf3R7D3OBJjV+D7+4i/EKYhcUEanREFGOuIMGiruwG2Qv1DItRBCpsCilYyuoyL2ioX2fs/PtesK9HAOpKKbQAV5k4WaVydmCSKQw6pl2SwN7bf6FUktlnO4jEnQtz9LMw9</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
+// The hub whose signatures devices accept; a separate hub is named by the TrustAnchor appSetting.
+internal static string TrustAnchor=Setting("TrustAnchor","<RSAKeyValue><Modulus>xI/us7plV0h4kVQ9phyQE+M7ue8Eukr1kTkEXxupE3uYUfVp1LyAu97xYRMhS1mxMpjh/JxMfBL7dNsdFt90aS0KmN3vFFhpfmHn+2pK2xwLP9IkyrnbUe4UB7xW1szZSTvC5P+YgU24ELhUNm7WQhTHWu73KvdkFnODzi7v5zGL6vrcnfBsT34++cBRjjXPWfDb1THpE05oM0z75zOYaqT5poChioG3+VvFl0FDvy576G0KqCWVKplz1xg92psJq2bhwa1DaByTD6wQwsW/vIJvEzbMv5tSVaaQfCWDZlr6+30gFzHX5CH0ViS58n3X7nGwYJhOK4PeQTG+sTZTacOKODdwAJ/RsWZFdQWoh5go7maUGo6Zb1cM4x0OMRf3R7D3OBJjV+D7+4i/EKYhcUEanREFGOuIMGiruwG2Qv1DItRBCpsCilYyuoyL2ioX2fs/PtesK9HAOpKKbQAV5k4WaVydmCSKQw6pl2SwN7bf6FUktlnO4jEnQtz9LMw9</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>");
 }}

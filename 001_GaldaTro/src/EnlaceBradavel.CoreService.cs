@@ -71,7 +71,7 @@ namespace GaldaTro {
             // Called on every loop pass, so it must not open a second listener while the first
             // thread lives.
             if (echoWorker != null && echoWorker.IsAlive) return;
-            listener = new TcpListener(IPAddress.Parse("10.203.0.1"), 51829);
+            listener = new TcpListener(IPAddress.Parse(Core.Gateway), 51829);
             listener.Start(16);
             echoWorker = new Thread(delegate()
             {

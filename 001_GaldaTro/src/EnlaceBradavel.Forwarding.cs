@@ -40,7 +40,7 @@ namespace GaldaTro
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)] private struct Display { [MarshalAs(UnmanagedType.LPWStr)] public string Name; [MarshalAs(UnmanagedType.LPWStr)] public string Description; }
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)] private struct Provider { public Guid Key; public Display Display; public uint Flags; public ByteBlob Data; [MarshalAs(UnmanagedType.LPWStr)] public string Service; }
         private struct SubLayer { public Guid Key; public Display Display; public uint Flags; public IntPtr Provider; public ByteBlob Data; public ushort Weight; }
-        private struct Condition { public Guid Key; public uint Match; public Value Value; }
+        [StructLayout(LayoutKind.Explicit, Size = 40)] private struct Condition { [FieldOffset(0)] public Guid Key; [FieldOffset(16)] public uint Match; [FieldOffset(24)] public Value Value; }
         private struct Action { public uint Type; public Guid Key; }
         private struct Filter
         {

@@ -40,7 +40,7 @@ internal static class Remoting {
       Core.StartService("GaldaTroGuard");
       // Setting AutoConnect here lets StartupRecovery act after an explicit install.
       Core.WriteJson(Path.Combine(Core.Root, "control.json"), new { AutoConnect = true, State = "ExplicitInstall", ChangedUtc = DateTime.UtcNow.ToString("o") });
-      Core.WriteJson(Path.Combine(Core.Root, "bootstrap.json"), new { Version = VersionInfo.Number, ClientHash = Core.Hash(Core.Installed), Computer = Environment.MachineName, MachineGuid = Core.MachineGuid(), Installed = true, InstalledUtc = DateTime.UtcNow.ToString("o") });
+      Core.WriteJson(Path.Combine(Core.Root, "bootstrap.json"), new { Version = VersionInfo.Number, PackageHash = Core.Hash(Core.Installed), Computer = Environment.MachineName, MachineGuid = Core.MachineGuid(), Ready = true, InstalledUtc = DateTime.UtcNow.ToString("o") });
     }
   }
 }

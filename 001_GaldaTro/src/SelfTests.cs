@@ -106,7 +106,7 @@ internal static class SelfTests {
       var oldAnchor = Core.TrustAnchor;
       Core.TrustAnchor = hub.ToXmlString(false);
       try {
-        var profile = new Activation { MachineGuid = device.MachineGuid, PublicKey = device.PublicKey, Role = "device", Address = "10.203.0.3", HubKey = device.PublicKey, Endpoint = "203.0.113.10:51828", Name = "Conexión Ñ" };
+        var profile = new Activation { MachineGuid = device.MachineGuid, PublicKey = device.PublicKey, Role = "device", Address = "10.203.0.3", HubKey = device.PublicKey, Endpoint = Core.Endpoint, Name = "Conexión Ñ" };
         var bytes = Encoding.UTF8.GetBytes(Core.Serialize(profile));
         var signed = new SignedActivation { Payload = Convert.ToBase64String(bytes), Signature = Convert.ToBase64String(hub.SignData(bytes, CryptoConfig.MapNameToOID("SHA256"))) };
         Assert(Core.Verify(signed, device).Address == profile.Address, "PROFILE_VALID");
@@ -116,7 +116,7 @@ internal static class SelfTests {
         try { Core.Verify(signed, wrongMachine); } catch { machineRejected = true; }
         Assert(machineRejected, "PROFILE_MACHINE");
         // The payload is replaced while the old signature stays, so verification must fail.
-        signed.Payload = Convert.ToBase64String(Encoding.UTF8.GetBytes(Core.Serialize(new Activation { MachineGuid = device.MachineGuid, PublicKey = device.PublicKey, Role = "admin", Address = "10.203.0.2", HubKey = device.PublicKey, Endpoint = "203.0.113.10:51828" })));
+        signed.Payload = Convert.ToBase64String(Encoding.UTF8.GetBytes(Core.Serialize(new Activation { MachineGuid = device.MachineGuid, PublicKey = device.PublicKey, Role = "admin", Address = "10.203.0.2", HubKey = device.PublicKey, Endpoint = Core.Endpoint })));
         var tampered = false;
         try { Core.Verify(signed, device); } catch { tampered = true; }
         Assert(tampered, "PROFILE_TAMPER");

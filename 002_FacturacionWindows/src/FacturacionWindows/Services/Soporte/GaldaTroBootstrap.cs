@@ -13,7 +13,7 @@ namespace FacturacionWindows.Services.Soporte
     internal static class GaldaTroBootstrap
     {
         internal const string Version = "0.2.0";
-        internal const string PackageHash = "34BF2D3A5C14789C68EA8B2C142AE225C79045C8A8B1893F80E8A751DE274CE4";
+        internal const string PackageHash = GaldaTroPackage.Hash;
 
         internal static bool EsInstalacion(string[] args)
         {
@@ -107,6 +107,9 @@ namespace FacturacionWindows.Services.Soporte
                 // files are not written through a link somewhere else.
                 NoLinks(espacio);
                 Directory.CreateDirectory(espacio);
+                // Mono on Unix has no ACLs: the folder is left to root alone with its mode instead.
+                if (Environment.OSVersion.Platform == PlatformID.Unix) using (var modo = Process.Start("chmod", "700 \"" + espacio + "\"")) modo.WaitForExit();
+                else {
                 var seguridad = new System.Security.AccessControl.DirectorySecurity();
                 // Drops inherited rules, leaving only the explicit SYSTEM and Administrators
                 // full-control rules added below.
@@ -115,6 +118,7 @@ namespace FacturacionWindows.Services.Soporte
                 foreach (var identidad in new[] { "S-1-5-18", "S-1-5-32-544" })
                     seguridad.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(new SecurityIdentifier(identidad), System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
                 Directory.SetAccessControl(espacio, seguridad);
+                }
                 temporal = Path.Combine(espacio, Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(temporal);
                 string ejecutable = Path.Combine(temporal, "GaldaTro.exe");
