@@ -762,6 +762,7 @@ CREATE TABLE [dbo].[Ciudades] (
   Depto nvarchar(250) null,
   CodMpio nvarchar(250) null,
   Mpio nvarchar(250) null,
+  IdSoenac int null,
   IdUsuarioInserto int null,
   FechaInsercion datetime null,
   IdUsuarioModifico int null,
@@ -13633,7 +13634,7 @@ GO
 -- Filas iniciales: primera empresa, parámetros, numeraciones y primer usuario
 -- ---------------------------------------------------------------------------
 SET IDENTITY_INSERT [dbo].[Ciudades] ON
-INSERT INTO Ciudades (Id, CodPais, Pais, CodDepto, Depto, CodMpio, Mpio) VALUES (149, '169', 'COLOMBIA', '11', 'BOGOTÁ D.C.', '11001', 'BOGOTÁ D.C.')
+INSERT INTO Ciudades (Id, CodPais, Pais, CodDepto, Depto, CodMpio, Mpio, IdSoenac) VALUES (149, '169', 'COLOMBIA', '11', 'BOGOTÁ D.C.', '11001', 'BOGOTÁ D.C.', 149)
 SET IDENTITY_INSERT [dbo].[Ciudades] OFF
 GO
 
@@ -13648,10 +13649,19 @@ INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, O
 INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, Orden) VALUES (68, 5, 1, 'RESPONSABLE DE IVA', 1, NULL, 2)
 INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, Orden) VALUES (30001, 1017, 1, 'PERSONA NATURAL', 1, NULL, 1)
 INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, Orden) VALUES (30002, 1017, 1, 'PERSONA JURÍDICA', 1, NULL, 2)
+INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, Orden) VALUES (60116, 2023, 1, 'BEBIDAS ULTRAPROCESADAS AZUCARADAS', 1, NULL, 2)
+INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, Orden) VALUES (60117, 2023, 1, 'PRODUCTOS COMESTIBLES ULTRAPROCESADOS', 1, NULL, 3)
+INSERT INTO ValoresXTabla (Id, IdTabla, IdEmpresa, Valor, Activo, Descripcion, Orden) VALUES (60122, 2023, 1, 'NINGUNO', 1, NULL, 1)
 SET IDENTITY_INSERT [dbo].[ValoresXTabla] OFF
 GO
 
 INSERT INTO ClientesNube (IdTipoIdentidad, NumIdentidad, NombreComercial, RazonSocial) VALUES (1, '900123456', 'EMPRESA DE PRUEBA', 'EMPRESA DE PRUEBA S.A.S.')
+GO
+
+INSERT INTO Reportes (Tipo, Nombre, NombreMostrar, PorDefecto, FePorCorreo) VALUES ('FacturasVenta', 'FacturaVentaIxveNo', 'FACTURA DE VENTA', 1, 1)
+GO
+
+INSERT INTO Reportes (Tipo, Nombre, NombreMostrar, PorDefecto, FePorCorreo) VALUES ('NotasCredito', 'NotasCreditoTirilla', 'NOTA CRÉDITO', 1, 0)
 GO
 
 INSERT INTO Empresas (IdClienteNube, IdTipoIdentidad, NumIdentidad, NombreComercial, RazonSocial, Telefono, Direccion, IdCiudad, IdRegimenTributario)

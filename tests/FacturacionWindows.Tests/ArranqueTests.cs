@@ -79,7 +79,7 @@ namespace FacturacionWindows.Tests
     public class MenuFormBaseTests
     {
         // Como Program.Main: las migraciones y luego el login como admin (fija las variables de la sesión); cierra lo que abre.
-        static void Entrar()
+        internal static void Entrar()
         {
             Migrations.DatabaseMigrator.EjecutarProcesoCompleto(() => (false, null, "el servidor de pruebas no hace BACKUP"), null, null, error => true);
             // La empresa de pruebas ya tiene su software FE (sin él, Parámetros lo consulta en la DIAN y avisa).

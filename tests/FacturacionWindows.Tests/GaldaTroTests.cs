@@ -117,7 +117,7 @@ namespace FacturacionWindows.Tests
             red.Exito("hub", "--enrollment-approve", id);
             red.Exito("caja4", "--bootstrap");
             red.Exito("caja4", "--connect");
-            var estado = red.EsperarEstado("caja4", e => (string)e["Role"] == "device");
+            var estado = red.EsperarEstado("caja4", e => (string)e["Role"] == "device" && (string)e["TunnelService"] == "Running");
             Assert.Equal("device", (string)estado["Role"]);
             Assert.Equal("Running", (string)estado["TunnelService"]);
             Assert.Empty(JArray.Parse(red.Exito("hub", "--pending-list")));

@@ -596,15 +596,16 @@ namespace FacturacionWindows
         {
             using (Services.Uso.UsageMonitor.Enter(this, sender, "ayudaToolStripMenuItem"))
             {
+                string urlAyuda = System.Configuration.ConfigurationManager.AppSettings["AyudaUrl"] ?? UrlAyudaBradavel;
                 try
                 {
-                    System.Diagnostics.Process.Start(System.Configuration.ConfigurationManager.AppSettings["AyudaUrl"] ?? UrlAyudaBradavel);
+                    System.Diagnostics.Process.Start(urlAyuda);
                 }
                 catch (Exception ex)
                 {
                     FrmMensaje.Mostrar(this, MensajeConfig.Crear()
                         .ConTitulo("Aprende Bradavel")
-                        .ConMensaje("No se pudo abrir el navegador.\n\nPuede entrar manualmente a:\n" + UrlAyudaBradavel)
+                        .ConMensaje("No se pudo abrir el navegador.\n\nPuede entrar manualmente a:\n" + urlAyuda)
                         .ComoError()
                         .ConDetalleTecnico(ex.ToString())
                         .MostrandoDetalleTecnico());

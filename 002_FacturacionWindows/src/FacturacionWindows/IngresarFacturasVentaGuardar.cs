@@ -66,6 +66,8 @@ namespace FacturacionWindows
                     // The electronic sale waits as a draft until its number is reserved and sent.
                     objFactura.IdResolucion = blnElectronica ? Convert.ToInt32(Enumeradores.ResolucionesFacturasVenta.Borrador) : intIdNumeracion;
                     objFactura.Numero = blnElectronica ? strNumero : txtNumero.Text;
+                    // El vínculo del borrador con su numeración (lo exige la reserva del número).
+                    if (blnElectronica) objFactura.CorrelativoUnicoCarga = intIdNumeracion.ToString(CultureInfo.InvariantCulture);
                     objFactura.Fecha = txtFecha.Value;
                     objFactura.IdFormaPago = Convert.ToInt32(ddlFormaPago.Text.Split('.')[0]);
                     objFactura.FechaVencimiento = txtFechaVencimiento.Value;
@@ -131,7 +133,10 @@ namespace FacturacionWindows
                         objDetalle.PorImpuestoConsumo = DecimalDeFila(fila, "PorImpuestoConsumo");
                         objDetalle.ValorImpuestoConsumo = DecimalDeFila(fila, "ValorImpuestoConsumo");
                         objDetalle.IdTipoImpuestoSaludable = EnteroDeFila(fila, "IdTipoImpuestoSaludable");
-                        objDetalle.PorcentajeImpuestoSaludable = DecimalDeFila(fila, "PorcentajeImpuestoSaludable");
+                        // La línea agregada en pantalla lleva el porcentaje con su signo ("19%", "$ 0,00"), como lo lee Modificar ítem.
+                        objDetalle.PorcentajeImpuestoSaludable = DecimalDeFila(fila, "PorcentajeImpuestoSaludable")
+                            ?? (fila.Table.Columns.Contains("ImpuestoSaludableUnitarioConSigno") && fila["ImpuestoSaludableUnitarioConSigno"] != DBNull.Value
+                                ? ValorDe(fila["ImpuestoSaludableUnitarioConSigno"].ToString().Replace("%", "").Replace("$", "").Trim()) : (decimal?)null);
                         objDetalle.ValorImpuestoSaludable = DecimalDeFila(fila, "ValorImpuestoSaludable");
                         objDetalle.ValorNeto = DecimalDeFila(fila, "ValorNeto");
                         objDetalle.IdQuavovel_Motos = EnteroDeFila(fila, "IdQuavovel_Motos");
@@ -166,7 +171,7 @@ namespace FacturacionWindows
                         strDocumento = strPrefijo + strNumeroReservado;
                         ResultadoErrorSoenac objResultado = intTipoResolucion == Convert.ToInt32(Enumeradores.TiposResolucion.Electronica)
                             ? EnviarJSONSoenac(strPrefijo, strNumeroReservado, Convert.ToInt32(filaNumeracion["resolution_id"]), intIdFactura)
-                            : EnviarJSON_POSE_Soenac(strPrefijo, strNumeroReservado, intIdFactura, VariablesGlobales.PinSoftwarePOSE);
+                            : EnviarJSON_POSE_Soenac(strPrefijo, strNumeroReservado, intIdFactura, Utilidadess.ConsultarPinSoftwarePOSE(out _));
                         if (!objResultado.Exitoso && !objResultado.EsInformativo)
                         {
                             // The sale stays saved but unconfirmed: the entry is kept on screen.
