@@ -7,6 +7,8 @@ bash sqlserver/start.sh
 bash soenac/start.sh
 bash portal/start.sh
 bash update/start.sh
+# The print spooler stand-in is a library: the program finds it through LD_LIBRARY_PATH=/tmp/printer-stub-bin.
+mkdir -p /tmp/printer-stub-bin && gcc -shared -fPIC -O2 -o /tmp/printer-stub-bin/libwinspool.drv.so printer/winspool.c
 pg="${SQLSTUB_PGDATA:-/tmp/sqlserver-stub-pg}"
 if [ -z "$(psql -h "$pg" -p "${SQLSTUB_PGPORT:-54329}" -U postgres -Atc "SELECT 1 FROM pg_database WHERE datname='lormera'")" ]; then
   (cd ../002_FacturacionWindows/Database &&

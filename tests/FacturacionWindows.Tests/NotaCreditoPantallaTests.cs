@@ -132,5 +132,22 @@ namespace FacturacionWindows.Tests
             Assert.Equal(Infrastructure.Configuration.AppConfig.GetDatabaseName(), conjunto.Base, true);
             Assert.False(conjunto.Incompleto);
         }
+
+        [Fact]
+        public void AbrirCajonEnviaElPulsoALaImpresoraPOS()
+        {
+            string cola = System.IO.Path.Combine(Environment.GetEnvironmentVariable("PRINTER_STUB_DIR") ?? "/tmp/printer-stub", "POS.raw");
+            long antes = System.IO.File.Exists(cola) ? new System.IO.FileInfo(cola).Length : 0;
+            Datos.Conexion.InicializarConexion(ServidorArranque.Nombre, true, null);
+            if (VariablesGlobales.FormaPago == null) MenuFormBaseTests.Entrar();
+            var menu = new FormBase();
+            menu.Show();
+            var item = (ToolStripMenuItem)typeof(FormBase).GetField("abrirCajonToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+            List<string> dialogos = Respondiendo(() => item.PerformClick());
+            Respondiendo(() => menu.Close());
+            Assert.Empty(dialogos);
+            // ESC p 0 25 250: el pulso al conector del cajón, tal cual lo recibe la impresora.
+            Assert.Equal(new byte[] { 0x1B, (byte)'p', 0x00, 0x19, 0xFA }, System.IO.File.ReadAllBytes(cola).Skip((int)antes).ToArray());
+        }
     }
 }
