@@ -32,6 +32,10 @@ internal static class Enrollment {
   private static readonly string PendingFolder = Path.Combine(Core.Private, "enrollment", "pending");
   private static readonly string ApprovedFolder = Path.Combine(Core.Private, "enrollment", "approved");
   /// <summary>
+  /// The enrolment server listens on TCP at the tunnel's own port of the hub's Endpoint.
+  /// </summary>
+  internal static int Port { get { return int.Parse(Core.Endpoint.Split(':')[1]); } }
+  /// <summary>
   /// The GUID must be in lowercase canonical form, the key a valid WireGuard key, and the
   /// addresses distinct IPv4 addresses that are not loopback.
   /// </summary>
@@ -69,9 +73,8 @@ internal static class Enrollment {
     return new { id = answer["Id"], status = answer["Status"] };
   }
   private static Dictionary<string, object> Exchange(EnrollmentRequest r) {
-    string[] endpoint = Core.Endpoint.Split(':');
     using (var client = new TcpClient()) {
-      var connect = client.BeginConnect(endpoint[0], int.Parse(endpoint[1]), null, null);
+      var connect = client.BeginConnect(Core.Endpoint.Split(':')[0], Port, null, null);
       if (!connect.AsyncWaitHandle.WaitOne(5000)) throw new System.TimeoutException();
       client.EndConnect(connect);
       client.ReceiveTimeout = 10000;
@@ -144,7 +147,7 @@ internal static class Enrollment {
     if (Core.Load().Role != "hub") throw new InvalidOperationException("HUB_REQUIRED");
     if (!Core.ServiceExists(Service)) Core.Run("sc.exe", "create " + Service + " binPath= \"\\\"" + Core.Installed + "\\\" --enrollment-service\" start= auto DisplayName= \"GaldaTro - Inscripcion\"", null, 10000);
     Core.Recovery(Service);
-    Core.Ps("if(-not(Get-NetFirewallRule -Name 'GaldaTro-Enrollment' -ErrorAction SilentlyContinue)){New-NetFirewallRule -Name 'GaldaTro-Enrollment' -DisplayName 'GaldaTro - Inscripcion' -Group 'GaldaTro' -Direction Inbound -Action Allow -Protocol TCP -LocalPort " + Core.Endpoint.Split(':')[1] + "|Out-Null}");
+    Core.Ps("if(-not(Get-NetFirewallRule -Name 'GaldaTro-Enrollment' -ErrorAction SilentlyContinue)){New-NetFirewallRule -Name 'GaldaTro-Enrollment' -DisplayName 'GaldaTro - Inscripcion' -Group 'GaldaTro' -Direction Inbound -Action Allow -Protocol TCP -LocalPort " + Port + "|Out-Null}");
     Core.StartService(Service);
   }
   /// <summary>
@@ -171,7 +174,7 @@ internal class EnrollmentService : ServiceBase {
   }
   protected override void OnStart(string[] args) {
     stop = false;
-    listener = new TcpListener(IPAddress.Any, int.Parse(Core.Endpoint.Split(':')[1]));
+    listener = new TcpListener(IPAddress.Any, Enrollment.Port);
     listener.Start(16);
     worker = new Thread(Loop);
     worker.IsBackground = true;
